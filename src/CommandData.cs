@@ -1,0 +1,12 @@
+using UnityEngine;
+using GoodNavGUI;
+
+/// <summary>
+/// Pairs a unit command with a category label.
+/// </summary>
+public class CommandData : MonoBehaviour {
+
+    public Unit.Command command;
+    public string category;
+
+}

@@ -1,0 +1,8 @@
+/// <summary>
+/// Distinguishes a plain link between nodes from one that changes an existing node.
+/// </summary>
+public enum ConnectionType
+{
+	Connection,
+	ModifyNode
+}

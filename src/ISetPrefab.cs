@@ -1,0 +1,9 @@
+using UnityEngine;
+
+/// <summary>
+/// Returns false when setup fails.
+/// </summary>
+public interface ISetPrefab
+{
+	bool Init();
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// Vehicles are the only moddable type.
+/// </summary>
+public enum ModdingType
+{
+	Vehicle
+}

@@ -1,0 +1,4 @@
+using Pathfinding;
+
+/** General delegate type */
+public delegate void NodeDelegate (Node node);

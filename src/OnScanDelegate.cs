@@ -1,0 +1,2 @@
+/** Delegate type for a scan callback */
+public delegate void OnScanDelegate (AstarPath script);

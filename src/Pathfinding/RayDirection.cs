@@ -1,0 +1,9 @@
+using UnityEngine;
+
+namespace Pathfinding {
+	public enum RayDirection {
+		Up,
+		Down,
+		Both,
+	}
+}

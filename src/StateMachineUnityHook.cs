@@ -1,0 +1,11 @@
+using UnityEngine;
+
+
+public class StateMachineUnityHook : MonoBehaviour 
+{
+    private void Awake()
+    {
+    }
+    
+
+}

@@ -1,0 +1,45 @@
+using UnityEngine;
+
+using System.Collections.Generic;
+
+/// <summary>
+/// Looks for a character in the room who shares it with another character and associates both.
+/// </summary>
+public class TraitAndSomeoneElseInSameRoom : CharacterCondition
+{
+    public string trait;
+    public string room;
+
+    protected override bool Check(Character[] all)
+    {
+        foreach (Character c in all)
+        {
+            // "any" takes any character that has a room; the trait field is never checked here.
+            if ((room == "any" && c.CurrentRoom != null) || c.CurrentRoom == room)
+            {
+                Character[] charactersInRoom = AssetController.Instance.GetCharactersInRoom(c.CurrentRoom);
+                foreach (Character character in charactersInRoom)
+                {
+                    if (character == c ) continue;
+                    // With "any" this asks for a room literally named "any", so that case only
+                    // matches a room by that name.
+                    if (character.CurrentRoom == room )
+                    {
+                        myEvent.SetAssociatedCharacters(c, character);
+                        return true;
+                    }
+                }
+            }
+        }
+
+        return false;
+    }
+
+    public override void Create(Dictionary<string, string> parameters, string contents)
+    {
+        base.Create(parameters, contents);
+
+        room = parameters["room"];
+        trait = parameters["trait"];
+    }
+}
