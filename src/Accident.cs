@@ -212,6 +212,7 @@ public class Accident : MonoBehaviour
             StartCheckingMissionConditions();
         }
 
+        Mission.RaiseMissionCreated(MissionData);
         if(MissionStarted != null)
         {
             MissionStarted(this);

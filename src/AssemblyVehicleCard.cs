@@ -139,12 +139,12 @@ public class AssemblyVehicleCard : MonoBehaviour
             if (_vehicle is ModdedVehicle)
             {
                 // copy vehicle
-                _vehicle = new ModdedVehicle(_vehicle, true);
+                _vehicle = new ModdedVehicle(_vehicle, true, null);
             }
             else
             {
                 // copy vehicle
-                _vehicle = new Vehicle(_vehicle, true);
+                _vehicle = new Vehicle(_vehicle, true, null);
             }
 
             // Roster entries start on station; only on-station vehicles can be removed again.

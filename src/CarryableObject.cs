@@ -232,7 +232,7 @@ public abstract class CarryableObject : TaskTarget
 		}
     }
 
-	public virtual void Place(CarryableObjectContainer storage)
+	public virtual void Place(CarryableObjectContainer storage = null)
 	{
 		// Placing always destroys any special unit, even when the object was not being carried.
 		if(specialUnit)

@@ -1,5 +1,4 @@
 using UnityEngine;
-using GoodNavGUI;
 
 /// <summary>
 /// Pairs a unit command with a category label.

@@ -370,7 +370,7 @@ public class ControlButtons : MonoBehaviour
             if (supportUnitExists == false)
             {
                 //Create an error window that says that there is no support unit
-                MessageWindow mw = GUIHelper.Instance.CreateMessageWindow(Language.Get("ERROR_AM_SUPPORTUNIT_NOT_AVAILABLE", "ErrorMessages"), Language.Get("ERROR_GENERIC_HEADLINE", "ErrorMessages"), Language.Get("DM_ERROR_BUTTON"));
+                MessageWindow mw = GUIHelper.Instance.CreateMessageWindow(Language.Get("ERROR_AM_SUPPORTUNIT_NOT_AVAILABLE", "ErrorMessages"), Language.Get("ERROR_GENERIC_HEADLINE", "ErrorMessages"), Language.Get("DM_ERROR_BUTTON"), false);
                 mw.ShowMessage(true);
             }
             else

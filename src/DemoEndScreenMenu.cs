@@ -1,5 +1,4 @@
 using UnityEngine;
-using Language;
 
 /// <summary>
 /// Demo end screen: lines under stayPutLines fade in one by one, then the buy prompt appears.

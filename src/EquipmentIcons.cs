@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using JsonFx.Json;
 
 /// <summary>
 /// Lays out one icon per equipment entry of a vehicle in the attached GUITable.

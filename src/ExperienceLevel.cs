@@ -173,7 +173,7 @@ public class ExperienceLevel : MonoBehaviour
         {
             // Each iteration builds a new Vehicle from the template of the given type, so amount
             // copies are added; zero or less adds none.
-            Vehicle newVehicle = new Vehicle(AssetController.Instance.GetVehicleByType(type), true);
+            Vehicle newVehicle = new Vehicle(AssetController.Instance.GetVehicleByType(type), true, null);
             AssetController.Instance.PlayersVehicles.Add(newVehicle);
             // Award vehicles are marked unsellable.
             newVehicle.CanBeSold = false;

@@ -391,12 +391,12 @@ public class FiremanOnStation : Unit
             // A random room and node are tried. The loop exits after 22 tries, not 10000, and
             // returns Vector3.zero if nothing free was found.
             random = StationRoom.AllRooms[UnityEngine.Random.Range(0, StationRoom.AllRooms.Count)];
-            if (random._areaType != StationRoom.AreaType.Hall)
+            if (random._areaType != StationRoom.Area.VehicleBay)
             {
                 StationGrid.StationNode node = random.nodes[UnityEngine.Random.Range(0, random.nodes.Count)];
                 if (node.IsFree())
                 {
-                    position = node.astarNode.position;
+                    position = (Vector3)node.astarNode.position;
                     Debug.Log("stationroom " + random._areaType);
                     break;
                 }

@@ -142,7 +142,7 @@ public class FreePlayController : MonoBehaviour
 		if (missionSuccess) {
 			_completedMissions++;
 			_points+=accident.reward;
-			Pager.Instance.CreateMissionEndedLine(Language.Language.Get("BEEPER_SUCCESS_BANTER_01", "Freeplay"),true);
+			Pager.Instance.CreateMissionEndedLine(Language.Get("BEEPER_SUCCESS_BANTER_01", "Freeplay"),true);
 
 			TryToIncreaceDifficulty();
 		}else
@@ -292,16 +292,16 @@ public class FreePlayController : MonoBehaviour
 	
 	private void PopulateMessageLineLists()
 	{
-		_fireMessageLines.Add(Language.Language.Get("BEEPER_FIRE_BANTER_01", "Freeplay"));
-		_fireMessageLines.Add(Language.Language.Get("BEEPER_FIRE_BANTER_02", "Freeplay"));
-		_fireMessageLines.Add(Language.Language.Get("BEEPER_FIRE_BANTER_03", "Freeplay"));
+		_fireMessageLines.Add(Language.Get("BEEPER_FIRE_BANTER_01", "Freeplay"));
+		_fireMessageLines.Add(Language.Get("BEEPER_FIRE_BANTER_02", "Freeplay"));
+		_fireMessageLines.Add(Language.Get("BEEPER_FIRE_BANTER_03", "Freeplay"));
 		
-		_medicalMessageLines.Add(Language.Language.Get("BEEPER_MEDICAL_BANTER_01", "Freeplay"));
-		_medicalMessageLines.Add(Language.Language.Get("BEEPER_MEDICAL_BANTER_02", "Freeplay"));
+		_medicalMessageLines.Add(Language.Get("BEEPER_MEDICAL_BANTER_01", "Freeplay"));
+		_medicalMessageLines.Add(Language.Get("BEEPER_MEDICAL_BANTER_02", "Freeplay"));
 		
-		_rescueMessageLines.Add(Language.Language.Get("BEEPER_RESCUE_BANTER_01", "Freeplay"));
-		_rescueMessageLines.Add(Language.Language.Get("BEEPER_RESCUE_BANTER_02", "Freeplay"));
-		_rescueMessageLines.Add(Language.Language.Get("BEEPER_RESCUE_BANTER_03", "Freeplay"));
+		_rescueMessageLines.Add(Language.Get("BEEPER_RESCUE_BANTER_01", "Freeplay"));
+		_rescueMessageLines.Add(Language.Get("BEEPER_RESCUE_BANTER_02", "Freeplay"));
+		_rescueMessageLines.Add(Language.Get("BEEPER_RESCUE_BANTER_03", "Freeplay"));
 	}
 	
 	public int GetPlayTime() {

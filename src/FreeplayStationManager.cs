@@ -112,7 +112,7 @@ public class FreeplayStationManager : MonoBehaviour
 		
 		// A truck carrying patients is refused at the station.
 		if (truck.PatientsInVehicleAmount > 0) {
-			errorMessage = Language.Language.Get("ERROR_FP_RETURN_PATIENT_TO_FIRESTATION", "ErrorMessages");
+			errorMessage = Language.Get("ERROR_FP_RETURN_PATIENT_TO_FIRESTATION", "ErrorMessages");
 			return false;
 		}
 		
@@ -194,7 +194,7 @@ public class FreeplayStationManager : MonoBehaviour
 		enterPoint.Available = true;
 		newGo.transform.LookAt(enterPoint.ExitWaypoint);
 		enterPoint.door.transform.localScale = new Vector3(1,1,0.2f);
-		truck.SendCommand(Unit.CommandType.MoveTo, new Unit.CommandParameter(enterPoint.ExitWaypoint));
+		truck.SendCommand(Unit.CommandType.MoveTo, new Unit.CommandParameter(enterPoint.ExitWaypoint, null));
 		StartCoroutine(CloseDoor(enterPoint.door));
 		// The added body is kinematic, so physics does not move the truck while it follows
 		// commands.

@@ -129,6 +129,16 @@ public class GUIHelper : ScriptableObject {
 		return null;
 	}
 
+	// Portrait sizes in pixels.
+	public enum PortraitSize { S_80 = 80 }
+
+	// The portrait sprite is the given size times the pixel size.
+	public UISprite CreateCharacterPortrait(Character character, Vector3 size, GameObject go, PortraitSize portraitSize)
+	{
+		float pixels = (float)portraitSize;
+		return CreateCharacterPortrait(character, new Vector3(size.x * pixels, size.y * pixels, size.z), ref go);
+	}
+
     public void CreatePropPortrait(string propIconName, Vector3 size, ref GameObject go)
     {
         UISprite sprite = NGUITools.AddSprite(go, propPortraits, propIconName);

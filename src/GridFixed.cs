@@ -11,7 +11,7 @@ using System.Collections.Generic;
 /// </summary>
 [AddComponentMenu("Dynamic Navigation/ Grid Fixed")]
 [ExecuteInEditMode]
-  public class GridFixed:MonoBehaviour
+  public class Grid:MonoBehaviour
 {
     public float CapsuleSize = 0.8f;
     public bool CheckCollisionAtstart;

@@ -96,7 +96,7 @@ public class InstantiatePersonnelItems : MonoBehaviour {
 					// The rank icon is optional in the prefab; without it no rank picture is
 					// built.
 					if (rankIconTr != null) {
-						GUIHelper.Instance.CreateRankAvailableMenuPicture(item.GetRankLevel(), rankIconTr.gameObject);
+						GUIHelper.Instance.CreateRankMenuPicture(item.GetRankLevel(), rankIconTr.gameObject);
 					}
 				}
 			}

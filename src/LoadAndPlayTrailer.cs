@@ -1,6 +1,5 @@
 using System.Collections;
 using UnityEngine;
-using Language;
 
 [RequireComponent (typeof (AudioSource))]
 [RequireComponent (typeof (GUITexture))]
@@ -10,7 +9,7 @@ public class LoadAndPlayTrailer : MonoBehaviour
 	public GameObject bar;
 	public GameObject camera;
 	public string NextScene;
-	public Language.LanguageCode defaultLanguage =  Language.LanguageCode.EN;
+	public LanguageCode defaultLanguage =  LanguageCode.EN;
 	
 	// Use this for initialization
 	void Start () { StartCoroutine(LoadVideo()); }
@@ -21,14 +20,14 @@ public class LoadAndPlayTrailer : MonoBehaviour
 	/// </summary>
 	private IEnumerator LoadVideo ()
 	{	
-		WWW www = new WWW("file://" + Application.dataPath + "/DemoTrailer/" + Language.Language.CurrentLanguage().ToString() + path);
+		WWW www = new WWW("file://" + Application.dataPath + "/DemoTrailer/" + Language.CurrentLanguage().ToString() + path);
 		yield return www;
 		
 		if (www.error == null) {		
 			MovieTexture movieTexture = www.movie;			
 			PlayVideo(movieTexture);
 		} else {
-			Debug.LogError("Video file " + Language.Language.CurrentLanguage().ToString() + path + " does not exist.");
+			Debug.LogError("Video file " + Language.CurrentLanguage().ToString() + path + " does not exist.");
 			// With no video file the trailer is skipped and the next scene loads at once.
 			Application.LoadLevel(NextScene);
 		}

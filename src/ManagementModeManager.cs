@@ -1,4 +1,3 @@
-using JsonFx.Json;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
@@ -347,7 +346,7 @@ public class ManagementModeManager : MonoBehaviour {
 
     public bool HireCharacter(Character character)
     {
-        if (AssetController.Instance.HireCharacter(character))
+        if (AssetController.Instance.HireCharacter(character, true))
         {
             AddCharacterToScene(character);
             return true;

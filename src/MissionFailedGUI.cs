@@ -108,7 +108,7 @@ public class MissionFailedGUI : MonoBehaviour
         MissionContainer missionContainer = GameManager.Instance.GetMissionContainer();
         if (missionContainer != null)
         {
-            MissionCompleteChecker.MissionEndedLogging(missionContainer.GetCurrentMissionInstanceData());
+            MissionCompleteChecker.MissionEndedLogging(missionContainer.GetCurrentMissionInstanceData(), 0);
         }
         AssetController.Instance.PreviousScene = Application.loadedLevelName;
         DispatchData.Instance.LevelToLoad = _levelToLoad;

@@ -13,7 +13,7 @@ public class MoveTo : UnitTask {
 	bool _waypoint;
 	int _waypointIndex;
 	
-	public MoveTo(Unit unit, Vector3 location, Transform target, float stoppingDistance, bool waypoint = false, int waypointIndex = 0, SelectionSystem.WaypointSystem waypointSystem = null) : base(unit) {
+	public MoveTo(Unit unit, Vector3 location, Transform target, float stoppingDistance = 0f, bool waypoint = false, int waypointIndex = 0, SelectionSystem.WaypointSystem waypointSystem = null) : base(unit) {
 		_fireman = unit as Fireman;
 		if(_fireman) _fireman.returnBack = false;
 		_location = location;

@@ -1,6 +1,4 @@
-using Common;
 using UnityEngine;
-using UnityEngine.ImpactShared;
 
 /// <summary>
 /// Patient that can be put back to the state it had when it woke, including its parent, pose,

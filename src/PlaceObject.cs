@@ -23,7 +23,7 @@ public class PlaceObject : UnitTask
         DetachOnPlaceObject
     }
 
-    public PlaceObject(Fireman fireman, CarryableObjectContainer containerPlaceTarget, MainCoupler couplerTarget)
+    public PlaceObject(Fireman fireman, CarryableObjectContainer containerPlaceTarget = null, MainCoupler couplerTarget = null)
         : base(fireman)
     {
         _animator = _fireman.GetComponent<FiremanAnimator>();

@@ -91,7 +91,7 @@ public class PropTableItem : MonoBehaviour {
         else
         {
             MessageWindow mw = GUIHelper.Instance.CreateMessageWindow(Language.Get("ERROR_MM_PROPS_NOT_ENOUGH_MONEY", "ErrorMessages"), Language.Get("ERROR_MM_NOT_ENOUGH_MONEY_HEADLINE", "ErrorMessages"), Language.Get("DM_ERROR_BUTTON"), false);
-            mw.ShowMessage();
+            mw.ShowMessage(true);
         }
     }
 

@@ -1,4 +1,3 @@
-using JsonFx;
 using UnityEngine;
 
 /**

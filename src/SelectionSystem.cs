@@ -272,9 +272,9 @@ public class SelectionSystem : MonoBehaviour
                 if (commands.Count > 0 && CanWeShowIndicatorHere(commands))
                 {
                     CarryableObject carryableObject = target.GetComponent<CarryableObject>();
-                    // Loaded and PartOfOther carryables get no pointer, and a stretcher already
+                    // Stored and PartOfOther carryables get no pointer, and a stretcher already
                     // holding a patient gets none either.
-                    if (!carryableObject || carryableObject.currentState != CarryableObject.State.Loaded &&
+                    if (!carryableObject || carryableObject.currentState != CarryableObject.State.InStorage &&
                         carryableObject.currentState != CarryableObject.State.PartOfOther && CheckIfStretcherIsUsed(carryableObject))
                     {
                         Transform targetPointer = Instantiate(targetPointerPrefab,  target.transform.position, Quaternion.identity) as Transform;

@@ -1,5 +1,4 @@
 using UnityEngine;
-using JsonFx;
 
 public class SetMainMenuLogo : MonoBehaviour {
 	

@@ -399,7 +399,7 @@ public abstract class Unit : MonoBehaviour
         public int showAmount = 1; //only used for examination: show radial chart or show info card
         public bool showFeedback = true;
 
-		public CommandParameter(Vector3 point, GameObject target, int id, Type containerPickupObjectType = null, int showAmount = 1)
+		public CommandParameter(Vector3 point, GameObject target, int id = -1, Type containerPickupObjectType = null, int showAmount = 1)
         {
             this.point = point;
             this.target = target;

@@ -171,7 +171,7 @@ public class UnitsToBeDispatched : MonoBehaviour {
                     }
             }
 
-            MessageWindow window = GUIHelper.Instance.CreateMessageWindow(messageString, headlineString, Language.Get("DM_ERROR_BUTTON"));
+            MessageWindow window = GUIHelper.Instance.CreateMessageWindow(messageString, headlineString, Language.Get("DM_ERROR_BUTTON"), false);
             // Moves the window's direct children to the DispatchMode layer. Deeper descendants
             // keep their layer.
             foreach (Transform child in window.transform) {

@@ -147,7 +147,7 @@ public class VehicleDetailsPanel : MonoBehaviour {
         headlineLabel.text = _vehicle.Name + " (" + _vehicle.UnitType + "-" + _vehicle.VehicleId.ToString("D2") + ")";
         SetUnitstaffingText();
         availablePersonnel.text = Language.Get("DM_DETAILS_AVAILABLEPERSONNEL");
-        GUIHelper.Instance.CreateVehiclePortrait(_vehicle, Vector3.one, ref portrait);
+        GUIHelper.Instance.CreateVehiclePortrait(_vehicle, Vector3.one, ref portrait, true);
         SetCharacters();
     }
 

@@ -4,7 +4,6 @@ using System;
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using JsonFx.Json;
 using System.Security.Cryptography;
 using System.Text;
 

@@ -3,7 +3,7 @@
 /// </summary>
 public enum WbSerialServerResponse
 {
-	OK = 0,
+	Success = 0,
 	TooManyRegistrations = 1,
 	InvalidSerial = 2,
 	InternalError = 3

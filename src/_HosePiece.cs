@@ -1,0 +1,7 @@
+using UnityEngine;
+
+/// <summary>
+/// A piece of hose that is carried and laid like a high-pressure hose.
+/// </summary>
+public class _HosePiece : CarryableObject {
+}

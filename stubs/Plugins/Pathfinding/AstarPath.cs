@@ -1,0 +1,58 @@
+// Replacement for the A* Pathfinding Project's AstarPath: the scene's pathfinding object. It holds
+// one grid graph (astarData.gridGraph), scans it on Awake and again when Scan is called (the host
+// sets the grid's size first), answers GetNearest and runs the searches that Seeker asks for.
+using Pathfinding;
+using UnityEngine;
+
+public class AstarPath : MonoBehaviour
+{
+	public static AstarPath active;
+
+	public AstarData astarData = new AstarData();
+	public bool scanOnStartup = true;
+	public Heuristic heuristic = Heuristic.Euclidean;
+	public float heuristicScale = 1f;
+	public PathLog logPathResults = PathLog.Normal;
+
+	void Awake()
+	{
+		active = this;
+		if (scanOnStartup)
+			Scan();
+	}
+
+	void OnDestroy()
+	{
+		if (active == this)
+			active = null;
+	}
+
+	public void Scan()
+	{
+		astarData.gridGraph.Scan();
+	}
+
+	/// <summary>
+	/// Nearest walkable node to position.
+	/// </summary>
+	public NNInfo GetNearest(Vector3 position)
+	{
+		return astarData.gridGraph.GetNearest(position);
+	}
+
+	public void UpdateGraphs(GraphUpdateObject o)
+	{
+		astarData.gridGraph.UpdateArea(o);
+	}
+}
+
+namespace Pathfinding
+{
+	/// <summary>
+	/// The graphs of an AstarPath: one grid graph.
+	/// </summary>
+	public class AstarData
+	{
+		public GridGraph gridGraph = new GridGraph();
+	}
+}

@@ -1,0 +1,5 @@
+// Stand-in for the Standard Assets (Pro) image effect TiltShift: draws nothing; only its enabled
+// state (and SetEnabled/ToggleEnable from PostEffectsBase) is kept.
+public class TiltShift : PostEffectsBase
+{
+}

@@ -1,0 +1,154 @@
+// Stand-in for Unity's Application (engine stand-in) with NetworkReachability, RuntimePlatform and
+// AsyncOperation: level loading (done by the player loop at the end of the frame: what is not
+// DontDestroyOnLoad is destroyed, the scene the host registered is built, OnLevelWasLoaded is sent),
+// Quit, the data folders, and the facts of this machine (a Linux player, offline).
+using System;
+using System.IO;
+
+namespace UnityEngine
+{
+	public enum NetworkReachability
+	{
+		NotReachable,
+		ReachableViaCarrierDataNetwork,
+		ReachableViaLocalAreaNetwork
+	}
+
+	public enum RuntimePlatform
+	{
+		OSXEditor = 0,
+		OSXPlayer = 1,
+		WindowsPlayer = 2,
+		WindowsEditor = 7,
+		LinuxPlayer = 13
+	}
+
+	public class AsyncOperation : YieldInstruction
+	{
+		private bool _isDone;
+
+		public bool isDone { get { return _isDone; } }
+		public float progress { get { return _isDone ? 1f : 0f; } }
+
+		internal void Complete()
+		{
+			_isDone = true;
+		}
+	}
+
+	public sealed class Application
+	{
+		internal static string _loadedLevelName = string.Empty;
+		internal static int _loadedLevel;
+		private static string _dataPath;
+		private static bool _runInBackground;
+
+		public static string loadedLevelName { get { return _loadedLevelName; } }
+		public static int loadedLevel { get { return _loadedLevel; } }
+		public static bool isEditor { get { return false; } }
+		public static RuntimePlatform platform { get { return RuntimePlatform.LinuxPlayer; } }
+		public static NetworkReachability internetReachability { get { return NetworkReachability.NotReachable; } }
+
+		public static bool runInBackground
+		{
+			get { return _runInBackground; }
+			set { _runInBackground = value; }
+		}
+
+		public static void LoadLevel(string name)
+		{
+			PlayerLoop.RequestLevel(name, null);
+		}
+
+		public static void LoadLevel(int index)
+		{
+			string name = PlayerLoop.SceneName(index);
+			if (name == null)
+			{
+				Debug.LogError("Level index " + index + " couldn't be loaded because it has not been added to the build settings.");
+				return;
+			}
+			LoadLevel(name);
+		}
+
+		public static AsyncOperation LoadLevelAsync(string name)
+		{
+			AsyncOperation operation = new AsyncOperation();
+			PlayerLoop.RequestLevel(name, operation);
+			return operation;
+		}
+
+		public static AsyncOperation LoadLevelAsync(int index)
+		{
+			string name = PlayerLoop.SceneName(index);
+			if (name == null)
+			{
+				Debug.LogError("Level index " + index + " couldn't be loaded because it has not been added to the build settings.");
+				return new AsyncOperation();
+			}
+			return LoadLevelAsync(name);
+		}
+
+		public static void Quit()
+		{
+			PlayerLoop.QuitRequested = true;
+		}
+
+		public static void OpenURL(string url)
+		{
+			Debug.Log("OpenURL: " + url);
+		}
+
+		public static void CaptureScreenshot(string filename, int superSize)
+		{
+		}
+
+		// The game's Assets folder: GAME_DATA_PATH, else the first folder holding Assets/Resources
+		// above the program or the current directory.
+		public static string dataPath
+		{
+			get
+			{
+				if (_dataPath == null)
+					_dataPath = FindDataPath();
+				return _dataPath;
+			}
+		}
+
+		public static string persistentDataPath
+		{
+			get
+			{
+				string path = Environment.GetEnvironmentVariable("PERSISTENT_DATA_PATH");
+				if (string.IsNullOrEmpty(path))
+					path = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), ".config", "unity3d", "Game");
+				path = path.Replace('\\', '/').TrimEnd('/');
+				Directory.CreateDirectory(path);
+				return path;
+			}
+		}
+
+		private static string FindDataPath()
+		{
+			string fromEnvironment = Environment.GetEnvironmentVariable("GAME_DATA_PATH");
+			if (!string.IsNullOrEmpty(fromEnvironment))
+				return fromEnvironment.Replace('\\', '/').TrimEnd('/');
+			foreach (string start in new string[] { AppContext.BaseDirectory, Directory.GetCurrentDirectory() })
+			{
+				for (DirectoryInfo dir = new DirectoryInfo(start); dir != null; dir = dir.Parent)
+				{
+					if (Directory.Exists(Path.Combine(dir.FullName, "Assets", "Resources")))
+						return Path.Combine(dir.FullName, "Assets").Replace('\\', '/');
+				}
+			}
+			return Path.Combine(Directory.GetCurrentDirectory(), "Assets").Replace('\\', '/');
+		}
+
+		internal static void ResetState()
+		{
+			_loadedLevelName = string.Empty;
+			_loadedLevel = 0;
+			_dataPath = null;
+		}
+	}
+}

@@ -1,0 +1,119 @@
+// Stand-in for Unity's immediate-mode GUI (engine stand-in): GUI, GUILayout, GUILayoutOption, GUIStyle,
+// GUISkin, RectOffset and GUIUtility, and the GUIElement components GUITexture and GUIText. Nothing is drawn
+// and nothing is clicked: buttons return false, text fields and toggles return what they were given.
+namespace UnityEngine
+{
+	public class RectOffset
+	{
+		private int _left, _right, _top, _bottom;
+
+		public int left { get { return _left; } set { _left = value; } }
+		public int right { get { return _right; } set { _right = value; } }
+		public int top { get { return _top; } set { _top = value; } }
+		public int bottom { get { return _bottom; } set { _bottom = value; } }
+		public int horizontal { get { return _left + _right; } }
+		public int vertical { get { return _top + _bottom; } }
+	}
+
+	public class GUIStyle
+	{
+		private RectOffset _border = new RectOffset();
+
+		public RectOffset border { get { return _border; } set { _border = value; } }
+	}
+
+	public class GUISkin : Object
+	{
+		private GUIStyle _box = new GUIStyle();
+
+		public GUIStyle box { get { return _box; } set { _box = value; } }
+	}
+
+	public sealed class GUILayoutOption
+	{
+		internal GUILayoutOption()
+		{
+		}
+	}
+
+	public static class GUIUtility
+	{
+		private static int _hotControl;
+
+		public static int hotControl { get { return _hotControl; } set { _hotControl = value; } }
+
+		internal static void ResetState()
+		{
+			_hotControl = 0;
+			GUI.enabled = true;
+			GUI.skin = null;
+		}
+	}
+
+	public static class GUI
+	{
+		private static bool _enabled = true;
+		private static GUISkin _skin;
+
+		public static bool enabled { get { return _enabled; } set { _enabled = value; } }
+
+		public static GUISkin skin
+		{
+			get
+			{
+				if (_skin == null)
+					_skin = new GUISkin();
+				return _skin;
+			}
+			set { _skin = value; }
+		}
+
+		public static void Label(Rect position, string text) { }
+		public static void Label(Rect position, string text, GUIStyle style) { }
+		public static void Box(Rect position, string text) { }
+		public static void BeginGroup(Rect position) { }
+		public static void EndGroup() { }
+
+		public static bool Button(Rect position, string text) { return false; }
+		public static bool Button(Rect position, string text, GUIStyle style) { return false; }
+		public static bool Button(Rect position, Texture image, GUIStyle style) { return false; }
+
+		public static string TextField(Rect position, string text, GUIStyle style) { return text; }
+	}
+
+	public static class GUILayout
+	{
+		public static void Label(string text, params GUILayoutOption[] options) { }
+		public static bool Button(string text, params GUILayoutOption[] options) { return false; }
+		public static string TextField(string text, params GUILayoutOption[] options) { return text; }
+		public static bool Toggle(bool value, string text, params GUILayoutOption[] options) { return value; }
+		public static void BeginHorizontal(params GUILayoutOption[] options) { }
+		public static void BeginHorizontal(GUIStyle style, params GUILayoutOption[] options) { }
+		public static void EndHorizontal() { }
+		public static void BeginVertical(params GUILayoutOption[] options) { }
+		public static void EndVertical() { }
+		public static void FlexibleSpace() { }
+		public static void Space(float pixels) { }
+		public static GUILayoutOption MinWidth(float minWidth) { return new GUILayoutOption(); }
+	}
+
+	public class GUIElement : Behaviour
+	{
+	}
+
+	public class GUITexture : GUIElement
+	{
+		private Texture _texture;
+		private Rect _pixelInset;
+
+		public Texture texture { get { return _texture; } set { _texture = value; } }
+		public Rect pixelInset { get { return _pixelInset; } set { _pixelInset = value; } }
+	}
+
+	public class GUIText : GUIElement
+	{
+		private string _text = string.Empty;
+
+		public string text { get { return _text; } set { _text = value; } }
+	}
+}
