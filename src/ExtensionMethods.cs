@@ -1,5 +1,5 @@
-// Stand-in for the game's own ExtensionMethods class (its source is not in the repository), written from its callers in src/.
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.Globalization;
 using UnityEngine;
@@ -164,5 +164,21 @@ public static class ExtensionMethods
 			}
 		}
 		return values;
+	}
+
+	// Plays the clip on real time, so it runs while the game is paused (timeScale 0).
+	public static IEnumerator PlayIgnoreTimeScale(this Animation animation, string clipName)
+	{
+		AnimationState state = animation[clipName];
+		animation.Play(clipName);
+		state.speed = 0f;
+		float last = Time.realtimeSinceStartup;
+		while (state.time < state.length)
+		{
+			yield return null;
+			state.time += Time.realtimeSinceStartup - last;
+			last = Time.realtimeSinceStartup;
+		}
+		animation.Stop();
 	}
 }
