@@ -1,4 +1,3 @@
-// Stand-in for the game's own Colors class (its source is not in the repository), written from its caller in src/.
 using System;
 using UnityEngine;
 

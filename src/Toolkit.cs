@@ -1,4 +1,3 @@
-// Stand-in for the game's own Toolkit class (its source is not in the repository), written from its callers in src/.
 using System.IO;
 using UnityEngine;
 

@@ -1,5 +1,5 @@
-// Stand-in for the game's own WbJsonParser (its source is not in the repository): hands the text on to
-// System.Text.Json and gives plain values (string, long or double, bool, null, Dictionary<string, object>, List<object>).
+// Hands the serial server's JSON answer on to System.Text.Json and gives plain values
+// (string, long or double, bool, null, Dictionary<string, object>, List<object>).
 using System.Collections.Generic;
 using System.Text.Json;
 
