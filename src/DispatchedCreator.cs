@@ -90,6 +90,14 @@ public class DispatchedCreator : MonoBehaviour {
     OfCurrentScene = this;
     PauseMenu.gamePaused += checkPause;
 
+    // The campaign's current mission is the accident of this map that carries its name.
+    AccidentData current = GameManager.Instance.GetMissionContainer().GetCurrentMissionInstanceData();
+    Accident accident = current == null ? null : Accident.AllAccidents.Find(a => a.name == current.gameobjectName);
+    if (accident != null) {
+      accident.Initialize(current);
+      accident.StartMission();
+    }
+
 
     // A prefab without a Unit component is treated as having speed 8.
     foreach (Vehicle vehicle in DispatchData.Instance.Vehicles) {

@@ -43,6 +43,11 @@ public class ManagementModeGUIManager : MonoBehaviour
     void Awake()
     {
         _instance = this;
+        // The floating names, icons, buttons and room icons live under the UI camera, so UIRoot
+        // broadcasts such as PropPlaced reach them.
+        Transform floatingParent = uiCameraObject.transform;
+        GUIHelper.Instance.FloatingTextParent = GUIHelper.Instance.FloatingIconParent = floatingParent;
+        GUIHelper.Instance.FloatingButtonParent = GUIHelper.Instance.FloatingRoomIconParent = floatingParent;
     }
 
     void OnDestroy()

@@ -198,6 +198,9 @@ public class ManagementModeManager : MonoBehaviour {
         _ticksSinceStart = 0;
         Ticker.Instance.tick += TickOccured;
         Ticker.Instance.tick += AssetController.Instance.RandomizeStartIndex;
+        // A rank whose mission count is reached is given on entering the station, before the
+        // rooms, vehicles and crew are set up, so its rewards show in the scene.
+        ExperienceLevel.Instance.CheckIncrease();
         ActivateRooms();
         InitVehicleModels();
         InitStationProps();

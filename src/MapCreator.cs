@@ -96,9 +96,7 @@ public class MapCreator : MonoBehaviour {
 	private void HandleSetModName (string modName)
 	{
 		_modName = modName;
-		// Uses dataPath, while mods are found under persistentDataPath, so maps land in a
-		// different tree.
-		_configPath = Application.dataPath + "/Mods/" + modName + "/Maps";
+		_configPath = ModdingSupportManager.GetModPath(modName) + "Maps";
 		_texturePath = _configPath + "/Textures/";
 
 		if (!Directory.Exists(_configPath))

@@ -94,6 +94,7 @@ public class ModdedFireTruck : MonoBehaviour
 		AddCarryableContainer();
 		AddPressure();
 		AddWaterSupply();
+		AddWheels();
 		AddRenderQueue();
 
 		// The rotation is applied only after every attach point and door has been added. They are

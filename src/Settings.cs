@@ -591,6 +591,7 @@ public class Settings : MonoBehaviour
 		_scrollSpeed.sliderValue = _scrollSpeedValue;
 		
 		// CONTROLS
+		SetupLanguageList();
 		SetupVoiceList();
 		
 		// VIDEO
@@ -713,6 +714,7 @@ public class Settings : MonoBehaviour
 		StoreMinimapValue();
 		StoreRoomIndicatorValue();
 		
+		StoreLanguage();
 		StoreVoiceLanguage();
 		StoreScrollSpeedValue();
 		
@@ -835,6 +837,24 @@ public class Settings : MonoBehaviour
 			if(MinimapStateChanged != null)
 			{
 				MinimapStateChanged();
+			}
+		}
+	}
+	
+	void StoreLanguage()
+	{
+		// Maps the displayed name back to its code; a new language is switched to at once and
+		// announced, so open menus can reload their texts.
+		foreach(KeyValuePair<LanguageCode, string> pair in GameManager.LanguageNames)
+		{
+			if(pair.Value == _language.selection && pair.Key != PlayerData.CurrentLanguage)
+			{
+				PlayerData.CurrentLanguage = pair.Key;
+				Language.SwitchLanguage(pair.Key);
+				if(LanguageChanged != null)
+				{
+					LanguageChanged();
+				}
 			}
 		}
 	}

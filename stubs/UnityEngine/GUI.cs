@@ -1,6 +1,9 @@
 // Stand-in for Unity's immediate-mode GUI (engine stand-in): GUI, GUILayout, GUILayoutOption, GUIStyle,
-// GUISkin, RectOffset and GUIUtility, and the GUIElement components GUITexture and GUIText. Nothing is drawn
-// and nothing is clicked: buttons return false, text fields and toggles return what they were given.
+// GUISkin, RectOffset and GUIUtility, and the GUIElement components GUITexture and GUIText. Nothing is drawn:
+// buttons return false, text fields and toggles return what they were given, unless the host clicked or typed
+// into them (PlayerLoop.ClickGUI/TypeGUI, see GUIInput).
+using System.Collections.Generic;
+
 namespace UnityEngine
 {
 	public class RectOffset
@@ -47,6 +50,44 @@ namespace UnityEngine
 			_hotControl = 0;
 			GUI.enabled = true;
 			GUI.skin = null;
+			GUIInput.ResetState();
+		}
+	}
+
+	// Host input for GUILayout (not Unity's): a queued click or text is taken once by the next matching
+	// control drawn. A control is matched by its text (clicks) and by the last Label drawn before it in
+	// this frame's OnGUI pass (a null label: none was drawn, or for clicks: any).
+	internal static class GUIInput
+	{
+		private static readonly List<string[]> _clicks = new List<string[]>();
+		private static readonly List<string[]> _typed = new List<string[]>();
+		private static string _lastLabel;
+
+		internal static void Click(string text, string afterLabel) { _clicks.Add(new string[] { text, afterLabel }); }
+		internal static void Type(string afterLabel, string text) { _typed.Add(new string[] { afterLabel, text }); }
+		internal static void BeginPass() { _lastLabel = null; }
+		internal static void Label(string text) { _lastLabel = text; }
+
+		internal static bool Clicked(string text)
+		{
+			string[] entry = _clicks.Find(delegate(string[] e) { return e[0] == text && (e[1] == null || e[1] == _lastLabel); });
+			return entry != null && _clicks.Remove(entry);
+		}
+
+		internal static string Typed(string text)
+		{
+			string[] entry = _typed.Find(delegate(string[] e) { return e[0] == _lastLabel; });
+			if (entry == null)
+				return text;
+			_typed.Remove(entry);
+			return entry[1];
+		}
+
+		internal static void ResetState()
+		{
+			_clicks.Clear();
+			_typed.Clear();
+			_lastLabel = null;
 		}
 	}
 
@@ -83,10 +124,10 @@ namespace UnityEngine
 
 	public static class GUILayout
 	{
-		public static void Label(string text, params GUILayoutOption[] options) { }
-		public static bool Button(string text, params GUILayoutOption[] options) { return false; }
-		public static string TextField(string text, params GUILayoutOption[] options) { return text; }
-		public static bool Toggle(bool value, string text, params GUILayoutOption[] options) { return value; }
+		public static void Label(string text, params GUILayoutOption[] options) { GUIInput.Label(text); }
+		public static bool Button(string text, params GUILayoutOption[] options) { return GUIInput.Clicked(text); }
+		public static string TextField(string text, params GUILayoutOption[] options) { return GUIInput.Typed(text); }
+		public static bool Toggle(bool value, string text, params GUILayoutOption[] options) { return GUIInput.Clicked(text) ? !value : value; }
 		public static void BeginHorizontal(params GUILayoutOption[] options) { }
 		public static void BeginHorizontal(GUIStyle style, params GUILayoutOption[] options) { }
 		public static void EndHorizontal() { }

@@ -68,6 +68,7 @@ namespace UnityEngine
 			QualitySettings.ResetState();
 			Gizmos.ResetState();
 			GUIUtility.ResetState();
+			MouseEvents.ResetState();
 			PlayerPrefs.Reload();
 		}
 
@@ -104,11 +105,13 @@ namespace UnityEngine
 				}
 			}
 
+			MouseEvents.Send();
 			CallAll("Update");
 			RunInvokes();
 			AdvanceCoroutines(Coroutine.WaitKind.NextFrame);
 			RunEngineUpdates();
 			CallAll("LateUpdate");
+			GUIInput.BeginPass();
 			CallAll("OnGUI");
 			AdvanceCoroutines(Coroutine.WaitKind.EndOfFrame);
 			RunDestroys();
@@ -144,6 +147,10 @@ namespace UnityEngine
 		public static void SetMousePosition(Vector3 position) { Input._mousePosition = position; }
 		public static void SetAxis(string axisName, float value) { Input._axes[axisName] = value; }
 		public static void SetButton(string buttonName, bool pressed) { Input.SetButton(buttonName, pressed); }
+		// GUILayout input: the next Button (true once) or Toggle (flipped once) with this text, drawn after a
+		// Label afterLabel (null: any); the next TextField after a Label afterLabel (null: none in the pass).
+		public static void ClickGUI(string text, string afterLabel = null) { GUIInput.Click(text, afterLabel); }
+		public static void TypeGUI(string afterLabel, string text) { GUIInput.Type(afterLabel, text); }
 
 		// ---- scene bookkeeping ----
 

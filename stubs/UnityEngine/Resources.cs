@@ -86,6 +86,10 @@ namespace UnityEngine
 		// Everything registered at or under the path, and the text files in that folder and below.
 		public static Object[] LoadAll(string path, Type systemTypeInstance)
 		{
+			// A path ending in '/' (the game asks "Textures/Vehicles/DE/" + a missing model name)
+			// names no resource folder, so nothing is found.
+			if (path.EndsWith("/"))
+				return new Object[0];
 			path = Normalize(path);
 			List<Object> found = new List<Object>();
 			foreach (KeyValuePair<string, List<Object>> entry in _registered)

@@ -33,11 +33,12 @@ public class AstarPath : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Nearest walkable node to position.
+	/// Node nearest to position, walkable or not (A* asks with NNConstraint.None here), so the
+	/// station grid finds taken cells too.
 	/// </summary>
 	public NNInfo GetNearest(Vector3 position)
 	{
-		return astarData.gridGraph.GetNearest(position);
+		return astarData.gridGraph.GetNearestAny(position);
 	}
 
 	public void UpdateGraphs(GraphUpdateObject o)

@@ -214,6 +214,21 @@ namespace Pathfinding
 			return new NNInfo(nearest, (Vector3)nearest.position);
 		}
 
+		/// <summary>
+		/// The cell under position (clamped to the grid), walkable or not, like A*'s NNConstraint.None;
+		/// no node before the first scan.
+		/// </summary>
+		public NNInfo GetNearestAny(Vector3 position)
+		{
+			if (nodes == null || nodes.Length == 0)
+				return new NNInfo(null, position);
+			Vector3 corner = Corner;
+			int x = Mathf.Clamp(Mathf.FloorToInt((position.x - corner.x) / nodeSize), 0, width - 1);
+			int z = Mathf.Clamp(Mathf.FloorToInt((position.z - corner.z) / nodeSize), 0, depth - 1);
+			GridNode cell = GetNode(x, z);
+			return new NNInfo(cell, IsOnCell(cell, position) ? position : (Vector3)cell.position);
+		}
+
 		private bool IsOnCell(GridNode node, Vector3 position)
 		{
 			Vector3 offset = position - (Vector3)node.position;
