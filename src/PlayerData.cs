@@ -1029,7 +1029,7 @@ public class PlayerData
     {
         get
         {
-            LanguageCode toReturn = LanguageCode.FR;
+            LanguageCode toReturn = LanguageCode.DE;
             try
             {
                 toReturn = (LanguageCode)Enum.Parse(typeof(LanguageCode), PlayerPrefs.GetString("language"));

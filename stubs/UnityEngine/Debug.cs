@@ -17,7 +17,6 @@ namespace UnityEngine
 			{
 				string[] frames = exception.StackTrace.Split('\n');
 				where = " " + frames[0].Trim();
-				if (Environment.GetEnvironmentVariable("H9_STACK") != null) where = exception.StackTrace; // H9TEMP
 			}
 			Write("Exception: ", exception.GetType().FullName + ": " + exception.Message + where);
 		}

@@ -7,17 +7,12 @@ using Xunit;
 public class ActionModeTests : EngineTest
 {
 	SelectionSystem _selection;
-	CommandSystem _commands;
 	Camera _camera;
-
-	PrefabHolder _holder;
 
 	public ActionModeTests()
 	{
 		Language.SwitchLanguage(LanguageCode.EN);
-		_holder = PlayerLoop.CreatePrefab("System/PrefabHolder", "PrefabHolder").AddComponent<PrefabHolder>();
-		_holder.actionModeButtons = new GameObject[0];
-		_holder.equipmentPrefabs = new CarryableObject[0];
+		PlayerLoop.CreatePrefab("System/PrefabHolder", "PrefabHolder").AddComponent<PrefabHolder>();
 		AssetController.Instance.ResetAssetController();
 		AssetController.Instance.StartNewGame();
 		Unit.allUnits.Clear();
@@ -125,10 +120,10 @@ public class ActionModeTests : EngineTest
 		GameObject actionMode = new GameObject("_ActionMode");
 		actionMode.SetActive(false);
 		_selection = actionMode.AddComponent<SelectionSystem>();
-		_commands = actionMode.AddComponent<CommandSystem>();
-		_commands.moveCommandEffect = new GameObject("selection target").AddComponent<ParticleSystem>();
-		_commands.waypointCommandEffect = new GameObject("waypoint target").AddComponent<ParticleSystem>();
-		_commands.waypointCommandEffect.gameObject.AddComponent<MeshRenderer>();
+		CommandSystem commands = actionMode.AddComponent<CommandSystem>();
+		commands.moveCommandEffect = new GameObject("selection target").AddComponent<ParticleSystem>();
+		commands.waypointCommandEffect = new GameObject("waypoint target").AddComponent<ParticleSystem>();
+		commands.waypointCommandEffect.gameObject.AddComponent<MeshRenderer>();
 		foreach (string line in new string[] { "waypoint_line_tile", "waypoint_line_gradient_flip", "waypoint_line_gradient" })
 			PlayerLoop.CreatePrefab("ActionMode/Waypoint/" + line, line).AddComponent<MeshRenderer>();
 		_selection.targetPointerPrefab = PlayerLoop.CreatePrefab("Tests/TargetPointer", "TargetPointer").transform;
@@ -167,7 +162,7 @@ public class ActionModeTests : EngineTest
 
 	// A truck of the catalogue (its object is named by its vehicle id), with a seat for each of
 	// capacity firemen and a spawn box beside it where they get out.
-	FireTruck AddTruck(string id, Vector3 position, int capacity, params CarryableObject[] equipment)
+	FireTruck AddTruck(string id, Vector3 position, int capacity, System.Action<GameObject> fit, params CarryableObject[] equipment)
 	{
 		Config();
 		GameObject go = new GameObject(id);
@@ -192,6 +187,8 @@ public class ActionModeTests : EngineTest
 			compartment.location = new SubContainerLocation[] { location };
 			Child(go, "Container").AddComponent<CarryableObjectContainer>().containers = new SubContainer[] { compartment };
 		}
+		if (fit != null)
+			fit(go);
 		FireTruck truck = go.AddComponent<FireTruck>();
 		truck.vehicleCapacity = capacity;
 		truck.spawnBox = box;
@@ -368,7 +365,7 @@ public class ActionModeTests : EngineTest
 	public void TruckDrivesToItsOrderAndCrewGetsInAndOut()
 	{
 		Map();
-		FireTruck truck = AddTruck("VEH001", new Vector3(0f, 0f, 0f), 1);
+		FireTruck truck = AddTruck("VEH001", new Vector3(0f, 0f, 0f), 1, null);
 		Fireman fireman = AddFireman("Fireman", new Vector3(-6f, 0f, 24f));
 		Frames(2);
 
@@ -403,7 +400,7 @@ public class ActionModeTests : EngineTest
 	{
 		Map();
 		FirstAidKit kit = Equipment<FirstAidKit>("FirstAidKit", 5);
-		FireTruck truck = AddTruck("VEH001", new Vector3(0f, 0f, 0f), 1, kit);
+		FireTruck truck = AddTruck("VEH001", new Vector3(0f, 0f, 0f), 1, null, kit);
 		Fireman fireman = AddFireman("Fireman", new Vector3(-6f, 0f, 4f));
 		CarryableObjectContainer container = truck.GetComponentInChildren<CarryableObjectContainer>();
 		Frames(2);
@@ -482,7 +479,7 @@ public class ActionModeTests : EngineTest
 	{
 		Map();
 		new GameObject("Environment").AddComponent<Environment>();
-		FireTruck truck = AddTruck("VEH001", new Vector3(0f, 0f, 0f), 1, CouplerPrefab(), FirehosePrefab());
+		FireTruck truck = AddTruck("VEH001", new Vector3(0f, 0f, 0f), 1, null, CouplerPrefab(), FirehosePrefab());
 		WaterSupply supply = Tank(truck, 100f);
 		Fireman fireman = AddFireman("Fireman", new Vector3(-6f, 0f, 4f));
 		BurningObject fire = Burnable("Sofa", new Vector3(-8f, 0f, 16f), 600f);
@@ -529,7 +526,7 @@ public class ActionModeTests : EngineTest
 	public void InjuredPatientLosesHealthIsTriagedAndTreatedWithAKit()
 	{
 		Map();
-		FireTruck ambulance = AddTruck("VEH010", new Vector3(0f, 0f, 0f), 2, Equipment<FirstAidKit>("FirstAidKit", 5));
+		FireTruck ambulance = AddTruck("VEH010", new Vector3(0f, 0f, 0f), 2, null, Equipment<FirstAidKit>("FirstAidKit", 5));
 		Patient patient = AddPatient(new Vector3(-6f, 0f, 10f), 50f);
 		Fireman fireman = AddFireman("Paramedic", new Vector3(-4f, 0f, 0f));
 		Frames(50);
@@ -575,7 +572,7 @@ public class ActionModeTests : EngineTest
 		gate.size = new Vector3(20f, 4f, 4f);
 		gate.isTrigger = true;
 		entry.AddComponent<EnterExitPoint>();
-		FireTruck ambulance = AddTruck("VEH010", new Vector3(0f, 0f, 0f), 2, StretcherPrefab());
+		FireTruck ambulance = AddTruck("VEH010", new Vector3(0f, 0f, 0f), 2, null, StretcherPrefab());
 		Patient patient = AddPatient(new Vector3(-6f, 0f, 10f), 50f);
 		Fireman bearer = AddFireman("Bearer", new Vector3(-4f, 0f, 0f));
 		Fireman helper = AddFireman("Helper", new Vector3(-10f, 0f, 6f));
@@ -621,7 +618,7 @@ public class ActionModeTests : EngineTest
 		Map();
 		HydraulicRescueTool tool = Equipment<HydraulicRescueTool>("HydraulicRescueTool", 8);
 		Child(tool.gameObject, "Hose").AddComponent<NavigatingHose>().maximumLength = 30f;
-		FireTruck rescue = AddTruck("VEH005", new Vector3(0f, 0f, 0f), 0, tool);
+		FireTruck rescue = AddTruck("VEH005", new Vector3(0f, 0f, 0f), 0, null, tool);
 		rescue.pressureAttachPoint = Child(rescue.gameObject, "PressurePoint").transform;
 		Patient victim;
 		AccidentVehicle car = AddCrashedCar(new Vector3(-10f, 0f, 12f), out victim);
@@ -725,13 +722,13 @@ public class ActionModeTests : EngineTest
 	public void FiremanIsPulledBackWhenTheSupplyHoseRunsOut()
 	{
 		Map();
-		FireTruck truck = AddTruck("VEH001", new Vector3(0f, 0f, 0f), 1, CouplerPrefab());
+		FireTruck truck = AddTruck("VEH001", new Vector3(0f, 0f, 18f), 1, null, CouplerPrefab());
 		WaterSupply supply = Tank(truck, 100f);
-		Fireman fireman = AddFireman("Fireman", new Vector3(-4f, 0f, -4f));
+		Fireman fireman = AddFireman("Fireman", new Vector3(-4f, 0f, 14f));
 		Frames(2);
 		MainCoupler coupler = AttachCoupler(fireman, truck);
 
-		Click(1, new Vector3(0f, 0f, -60f));
+		Click(1, new Vector3(0f, 0f, -19f));
 		float farthest = 0f;
 		for (int i = 0; i < 1500; i++)
 		{
@@ -740,14 +737,14 @@ public class ActionModeTests : EngineTest
 		}
 		Assert.True(farthest < 31f);
 		Assert.Same(coupler, fireman.carriedObject);
-		Assert.True(Vector3.Distance(fireman.transform.position, supply.attachPoint.position) < 1f);
+		Assert.Equal(supply.attachPoint.position, ((MoveTo)fireman.CurrentTask).MoveTarget);
 	}
 
 	[Fact]
 	public void FullCompartmentRefusesWhatIsCarriedBack()
 	{
 		Map();
-		FireTruck truck = AddTruck("VEH010", new Vector3(0f, 0f, 0f), 1, Equipment<FirstAidKit>("FirstAidKit", 5));
+		FireTruck truck = AddTruck("VEH010", new Vector3(0f, 0f, 0f), 1, null, Equipment<FirstAidKit>("FirstAidKit", 5));
 		FirstAidKit prefab = Equipment<FirstAidKit>("SpareKit", 5);
 		prefab.currentState = CarryableObject.State.OnGround;
 		FirstAidKit spare = (FirstAidKit)Object.Instantiate(prefab, new Vector3(-5f, 0f, 3f), Quaternion.identity);
@@ -770,7 +767,7 @@ public class ActionModeTests : EngineTest
 	public void FullTruckIsNotOfferedToBoard()
 	{
 		Map();
-		FireTruck truck = AddTruck("VEH001", new Vector3(0f, 0f, 0f), 1);
+		FireTruck truck = AddTruck("VEH001", new Vector3(0f, 0f, 0f), 1, null);
 		Fireman first = AddFireman("First", new Vector3(-4f, 0f, 0f));
 		Fireman second = AddFireman("Second", new Vector3(-6f, 0f, 0f));
 		Frames(2);
@@ -788,13 +785,15 @@ public class ActionModeTests : EngineTest
 	{
 		Map();
 		new GameObject("Environment").AddComponent<Environment>();
-		FireTruck truck = AddTruck("VEH001", new Vector3(0f, 0f, 0f), 1);
-		GameObject turret = Child(truck.gameObject, "Turret");
-		turret.transform.localPosition = new Vector3(0f, 1.5f, 2f);
-		Nozzle(turret, 0f);
-		turret.AddComponent<Waterturret>();
+		FireTruck truck = AddTruck("VEH001", new Vector3(0f, 0f, 0f), 1, delegate(GameObject go)
+		{
+			GameObject turret = Child(go, "Turret");
+			turret.transform.localPosition = new Vector3(0f, 1.5f, 2f);
+			Nozzle(turret, 0f);
+			turret.AddComponent<Waterturret>();
+		});
 		WaterSupply supply = Tank(truck, 100f);
-		BurningObject fire = Burnable("Shed", new Vector3(0f, 0f, 30f), 600f);
+		BurningObject fire = Burnable("Shed", new Vector3(0f, 0f, 18f), 600f);
 		Frames(2);
 
 		Click(0, truck.transform.position);

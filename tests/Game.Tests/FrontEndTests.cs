@@ -38,12 +38,10 @@ public class FrontEndTests : EngineTest
 		button.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
 	}
 
-	[Fact]
-	public void LauncherListsResolutionsAndStoresTheChoiceBeforeTheSplash()
+	// The launcher scene: the resolution list with its item prefab, the play label, the window
+	// mode checkboxes and the language list.
+	static GameObject LauncherScene(out UIList list, out UIPopupList languages)
 	{
-		PlayerPrefs.SetInt(Launcher.ScreenWidthKey, 1280);
-		PlayerPrefs.SetInt(Launcher.ScreenHeightKey, 800);
-		PlayerPrefs.SetString(Launcher.CurrenLanguageKey, "EN");
 		GameObject itemPrefab = PlayerLoop.CreatePrefab("GUI/ListItem", "ListItem");
 		Child<UILabel>(itemPrefab, "Label");
 		Child(itemPrefab, "Highlight");
@@ -51,13 +49,26 @@ public class FrontEndTests : EngineTest
 		GameObject root = new GameObject("Launcher");
 		GameObject listObject = Child(root, "UIList");
 		Child<UIGrid>(listObject, "Grid");
-		UIList list = Host<UIList>(listObject, delegate(UIList l) { l.listItemPrefab = item; });
+		list = Host<UIList>(listObject, delegate(UIList l) { l.listItemPrefab = item; });
 		GameObject play = Child<UILabel>(root, "LabelPlay").gameObject;
-		UICheckbox fullscreen = Child<UICheckbox>(root, "CheckboxFullscreen");
-		Child<UICheckbox>(root, "CheckboxWindowed");
-		Child<UICheckbox>(root, "CheckboxBorderless");
-		UIPopupList languages = Child<UIPopupList>(Child(root, "Language"), "LanguagePopupList");
+		foreach (string name in new string[] { "CheckboxFullscreen", "CheckboxWindowed", "CheckboxBorderless" })
+			Child<UICheckbox>(root, name).isChecked = false;
+		languages = Child<UIPopupList>(Child(root, "Language"), "LanguagePopupList");
 		Host<Launcher>(root, delegate(Launcher l) { l.availableResolutions = new string[] { "1024x768" }; });
+		return play;
+	}
+
+	[Fact]
+	public void LauncherListsResolutionsAndStoresTheChoiceBeforeTheSplash()
+	{
+		PlayerPrefs.SetInt(Launcher.ScreenWidthKey, 1280);
+		PlayerPrefs.SetInt(Launcher.ScreenHeightKey, 800);
+		PlayerPrefs.SetString(Launcher.CurrenLanguageKey, "EN");
+		Language.SwitchLanguage(LanguageCode.EN);
+		UIList list;
+		UIPopupList languages;
+		GameObject play = LauncherScene(out list, out languages);
+		UICheckbox fullscreen = GameObject.Find("CheckboxFullscreen").GetComponent<UICheckbox>();
 		Frames(1);
 
 		Assert.True(list.Contains("1024x768") && list.Contains("1280x800") && list.Contains("1920x1080"));
@@ -80,6 +91,20 @@ public class FrontEndTests : EngineTest
 		Assert.Equal("SplashScreenCyderix", Application.loadedLevelName);
 	}
 
+	[Fact]
+	public void LauncherWithAnUnlistedResolutionAndNoLanguageSelectsTheFirstEntryAndGerman()
+	{
+		PlayerPrefs.SetInt(Launcher.ScreenWidthKey, 1280);
+		PlayerPrefs.SetInt(Launcher.ScreenHeightKey, 1024);
+		UIList list;
+		UIPopupList languages;
+		LauncherScene(out list, out languages);
+		Frames(1);
+
+		Assert.Equal("1024x768", list.SelectedName);
+		Assert.Equal("Deutsch", languages.selection);
+	}
+
 	static GameObject LanguageScene(out LanguageButton[] buttons)
 	{
 		LanguageCode[] codes = { LanguageCode.EN, LanguageCode.DE, LanguageCode.FR };
@@ -99,6 +124,7 @@ public class FrontEndTests : EngineTest
 	[Fact]
 	public void LanguageChoiceShowsTheOfferedButtonsAndKeepsTheChosenLanguage()
 	{
+		Language.SwitchLanguage(LanguageCode.EN);
 		LanguageButton[] buttons;
 		GameObject setter = LanguageScene(out buttons);
 		Frames(60);

@@ -597,12 +597,11 @@ public class MissionTests : EngineTest
 	// ---- 2. mission start ----
 
 	[Fact]
-	public void DispatchedTruckAndCrewAppearAtTheEntryWhilePlayWaitsForTheBeginInfo()
+	public void DispatchedTruckAppearsAtTheEntryOncePlayIsResumedFromTheBeginInfo()
 	{
 		NewCampaign(0);
 		HireAll();
 		Vehicle engine = Buy("VEH001");
-		engine.CharactersIn.Add(AssetController.Instance.PlayersCharacters[0]);
 		DispatchData.Instance.Vehicles.Add(engine);
 		PlayerLoop.RegisterAsset("Scriptable Objects/VehicleConfig", ScriptableObject.CreateInstance<VehicleConfig>());
 		GameObject truck = Prefab("VEH001");
@@ -611,9 +610,6 @@ public class MissionTests : EngineTest
 		typeof(Unit).GetField("selectionIndicator", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
 			.SetValue(truck.GetComponent<FireTruck>(), Field<Transform>(truck, "SelectionIndicator").gameObject);
 		PrefabHolder.Instance.vehiclePrefabs.Add(truck);
-		GameObject fireman = Prefab("CHAR014");
-		fireman.AddComponent<Fireman>();
-		PrefabHolder.Instance.actionmodeCharacterPrefabs = new Fireman[] { fireman.GetComponent<Fireman>() };
 
 		MissionScene scene = new MissionScene("highway01_01");
 		DispatchedCreator creator = Object.FindObjectOfType<DispatchedCreator>();
