@@ -391,6 +391,7 @@ public class ControlButtons : MonoBehaviour
                 {
                     StartCoroutine(CountdownLabel(EMS, waitTime));
                 }
+                if (SupportUnitCalled != null) SupportUnitCalled(vehicleID, waitTime);
                 // Only successful creations count toward the cap.
                 supportUnitAmount++;
             }

@@ -347,6 +347,7 @@ public class MissionTests : EngineTest
 			UiCamera();
 			PauseMenuObject();
 			ActionLogObject();
+			new GameObject("MainCamera", typeof(Camera)).AddComponent<maxCamera>().enabled = false;
 			PlayerLoop.CreatePrefab("ActionMode/SupportUnitCreator", "SupportUnitCreator").AddComponent<SupportUnitCreator>();
 			GameObject ended = PlayerLoop.CreatePrefab("GUI/MissionEnded", "MissionEnded");
 			ended.AddComponent<OnDisableSendEvent>();
@@ -596,27 +597,53 @@ public class MissionTests : EngineTest
 
 	// ---- 2. mission start ----
 
-	[Fact]
-	public void DispatchedTruckAppearsAtTheEntryOncePlayIsResumedFromTheBeginInfo()
+	static readonly System.Reflection.FieldInfo SelectionIndicator = typeof(Unit).GetField("selectionIndicator", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+
+	/// A truck prefab as the game loads it: collider, FireTruck and the model child its texture goes on.
+	static FireTruck TruckPrefab(string path, string name)
 	{
+		if (VehicleConfig.Instance == null)
+			PlayerLoop.RegisterAsset("Scriptable Objects/VehicleConfig", ScriptableObject.CreateInstance<VehicleConfig>());
+		GameObject truck = PlayerLoop.CreatePrefab(path, name);
+		truck.AddComponent<BoxCollider>().size = new Vector3(2, 2, 6);
+		FireTruck script = truck.AddComponent<FireTruck>();
+		SelectionIndicator.SetValue(script, Field<Transform>(truck, "SelectionIndicator").gameObject);
+		Field<MeshRenderer>(truck, "FireEngine");
+		return script;
+	}
+
+	/// A campaign with a bought fire engine crewed by a firefighter, and the truck and crew prefabs;
+	/// the engine's paint is a blank placeholder texture.
+	static Vehicle CrewedEngine(Texture2D paint)
+	{
+		PlayerLoop.RegisterAsset("Textures/Vehicles/DE/FireEngine/striping01", paint);
+		TruckPrefab("ActionMode/Vehicles/DE/VEH001", "VEH001").maxSpeed = 10f;
 		NewCampaign(0);
 		HireAll();
 		Vehicle engine = Buy("VEH001");
-		DispatchData.Instance.Vehicles.Add(engine);
-		PlayerLoop.RegisterAsset("Scriptable Objects/VehicleConfig", ScriptableObject.CreateInstance<VehicleConfig>());
-		GameObject truck = Prefab("VEH001");
-		truck.AddComponent<BoxCollider>().size = new Vector3(2, 2, 6);
-		truck.AddComponent<FireTruck>();
-		typeof(Unit).GetField("selectionIndicator", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
-			.SetValue(truck.GetComponent<FireTruck>(), Field<Transform>(truck, "SelectionIndicator").gameObject);
-		PrefabHolder.Instance.vehiclePrefabs.Add(truck);
+		engine.CharactersIn.Add(AssetController.Instance.PlayersCharacters.Find(c => c.CurrentProfession == Character.Profession.Firefighter && c.Sex == "male"));
+		PrefabHolder.Instance.actionmodeCharacterPrefabs = new[] { Prefab("CHAR014").AddComponent<Fireman>() };
+		Unit.moveCommandEffect = new GameObject("MoveEffect").AddComponent<ParticleSystem>();
+		return engine;
+	}
 
-		MissionScene scene = new MissionScene("highway01_01");
+	static void EntryAndDriveTo()
+	{
 		DispatchedCreator creator = Object.FindObjectOfType<DispatchedCreator>();
 		creator.enterExitPoints.Add(Child(null, "Entry").transform);
 		Transform drive = Child(null, "DriveTo").transform;
 		drive.position = new Vector3(0, 0, 20);
 		creator.driveToPoints.Add(drive);
+	}
+
+	[Fact]
+	public void DispatchedTruckAndCrewAppearAtTheEntryOncePlayIsResumedFromTheBeginInfo()
+	{
+		Texture2D paint = new Texture2D(4, 4);
+		DispatchData.Instance.Vehicles.Add(CrewedEngine(paint));
+		Character crew = DispatchData.Instance.Vehicles[0].CharactersIn[0];
+		MissionScene scene = new MissionScene("highway01_01");
+		EntryAndDriveTo();
 		GameObject info = Child(null, "MissionBeginInfo");
 		Ui<UILabel>(info, "labelHeadline");
 		Ui<UILabel>(info, "labelDescription");
@@ -631,8 +658,136 @@ public class MissionTests : EngineTest
 		Frames(3);
 		Assert.Equal(1f, Time.timeScale);
 		Assert.True(info == null);
-		FireTruck spawned = Object.FindObjectOfType<FireTruck>();
-		Assert.Equal(engine, spawned.MyVehicle);
-		Assert.Equal(Vector3.zero, spawned.transform.position);
+		FireTruck spawned = Assert.Single(Object.FindObjectsOfType<FireTruck>());
+		Assert.Equal(DispatchData.Instance.Vehicles[0], spawned.MyVehicle);
+		Assert.True(spawned.transform.position.magnitude < 1f);
+		Assert.Same(paint, spawned.transform.Find("FireEngine").renderer.material.mainTexture);
+		Assert.Equal(6, spawned.FiremenInside.Length);
+		Assert.Equal(crew, spawned.FiremenInside[0].MyCharacter);
+		Assert.False(spawned.FiremenInside[0].gameObject.activeSelf);
+		Assert.Null(spawned.FiremenInside[1]);
+	}
+
+	/// The action-mode control buttons (floors, support units, pause) as ControlButtons finds them.
+	static ControlButtons ControlButtonsObject()
+	{
+		GameObject go = Child(null, "ControlButtons");
+		go.SetActive(false);
+		Child(go, "Panel");
+		foreach (string name in new[] { "1", "2", "Roof", "SupportEMS", "SupportFireEngine", "SupportParamedic", "PauseMenuButton" })
+		{
+			GameObject button = Child(go, name);
+			Ui<UISprite>(button, "Background");
+			Ui<UILabel>(button, "Countdown");
+			button.AddComponent<SetTooltipData>().text = name;
+		}
+		ControlButtons buttons = go.AddComponent<ControlButtons>();
+		go.SetActive(true);
+		return buttons;
+	}
+
+	[Fact]
+	public void SupportUnitCalledDuringTheMissionIsPaidForAndArrivesAfterItsCountdown()
+	{
+		DispatchData.Instance.Vehicles.Add(CrewedEngine(new Texture2D(4, 4)));
+		FireTruck support = TruckPrefab("ActionMode/SupportUnits/Vehicles/DE/SupportFireEngine", "SupportFireEngine");
+		support.supportVehicleId = "VEH012";
+		PlayerLoop.CreatePrefab("ActionMode/SupportUnits/FiremanVolunteer", "FiremanVolunteer").AddComponent<Fireman>();
+		GameObject card = Prefab("SupportUnitCard");
+		card.AddComponent<SupportUnitPanelItem>();
+		Field<UILabel>(card, "Label");
+		Field<Transform>(card, "Picture");
+		MissionScene scene = new MissionScene("highway01_01");
+		Ui<Patient>(scene.Accident.gameObject, "Trapped");
+		EntryAndDriveTo();
+		SupportUnitPanel panel = Ui<SupportUnitPanel>(null, "SupportUnitPanel");
+		panel.locationOfGuiItem = "Test/SupportUnitCard";
+		Transform cards = Child(panel.gameObject, "Panel").transform;
+		GameObject call = ControlButtonsObject().transform.Find("SupportFireEngine").gameObject;
+		Frames(2);
+		PlayerLoop.Run(12, 1f);
+
+		Click(call);
+		Frames(1);
+		Assert.Equal(1500, SupportUnitCreator.Instance.GetSupportUnitsTotalCost());
+		Assert.StartsWith("0:", Assert.Single(cards.GetComponentsInChildren<SupportUnitPanelItem>()).GetComponentInChildren<UILabel>().text);
+		Assert.Equal("0:19", call.GetComponentInChildren<UILabel>().text);
+		PlayerLoop.Run(19, 1f);
+		Assert.Single(Object.FindObjectsOfType<FireTruck>());
+
+		PlayerLoop.Run(2, 1f);
+		FireTruck[] trucks = Object.FindObjectsOfType<FireTruck>();
+		Assert.Equal(2, trucks.Length);
+		FireTruck arrived = System.Array.Find(trucks, t => t.MyVehicle.Id == "VEH012");
+		Assert.True(arrived.MyVehicle.IsSupportUnit);
+		Assert.Equal(6, arrived.FiremenInside.Length);
+		Assert.All(arrived.FiremenInside, f => Assert.Equal("FiremanVolunteer(Clone)", f.name));
+	}
+
+	// ---- 4. free play: the station ----
+
+	/// The free-play roster panel the vehicle cards add to.
+	static AssemblyRoster RosterObject()
+	{
+		GameObject go = Child(null, "AssemblyRoster");
+		go.SetActive(false);
+		GameObject selected = Child(go, "SelectedRoster");
+		Ui<UIGrid>(selected, "Personnel");
+		Ui<UIGrid>(selected, "Vehicles");
+		AssemblyRoster roster = go.AddComponent<AssemblyRoster>();
+		roster.dispatchTab = Child(go, "DispatchTab");
+		roster.dispatchTab.AddComponent<BoxCollider>();
+		Ui<UISlicedSprite>(roster.dispatchTab, "Background");
+		Ui<UILabel>(roster.dispatchTab, "Label");
+		GameObject item = PlayerLoop.CreatePrefab("GUI/RosterVehicleItem", "RosterVehicleItem");
+		Field<UISprite>(item, "Hover");
+		Field<UITexture>(item, "Portrait");
+		go.SetActive(true);
+		return roster;
+	}
+
+	[Fact]
+	public void FreePlayTruckAndCrewLeaveTheStationSlotAndComeBackFromTheMap()
+	{
+		Vehicle engine = CrewedEngine(new Texture2D(4, 4));
+		Character crew = engine.CharactersIn[0];
+		PrefabHolder.Instance.vehicleModelPrefabs = new[] { Prefab("FireEngine") };
+		SoundManagerPrefab();
+		ActionLogObject();
+		new GameObject("MainCamera", typeof(Camera)).AddComponent<maxCamera>().enabled = false;
+		FreePlayController.Instance.VehicleRoster.Add(engine, FreePlayController.RosterStatus.OnStation);
+		FreePlayController.Instance.CharacterRoster.Add(crew, FreePlayController.RosterStatus.OnMission);
+		GameObject slot = Child(null, "Slot");
+		Child(slot, "Exit").transform.localPosition = new Vector3(0, 0, 10);
+		slot.AddComponent<VehicleEnterPoint>().door = Child(slot, "Door");
+		Ui<FreeplayStationManager>(null, "FreeplayStationManager");
+		GameObject map = Child(null, "EnterExitPoint");
+		map.transform.position = new Vector3(0, 0, 30);
+		BoxCollider area = map.AddComponent<BoxCollider>();
+		area.isTrigger = true;
+		area.size = new Vector3(10, 4, 10);
+		map.AddComponent<EnterExitPoint>();
+		VehicleGridStationItem card = Ui<VehicleGridStationItem>(null, "VehicleCard");
+		card.manageButton = Child(card.gameObject, "Manage");
+		card.CurrentVehicle = engine;
+		Frames(1);
+
+		RosterObject().AddVehicleItem(engine);
+		Assert.NotNull(slot.transform.Find("FireEngine(Clone)"));
+		Assert.False(slot.GetComponent<VehicleEnterPoint>().Available);
+
+		Click(card.manageButton);
+		Frames(2);
+		FireTruck truck = Assert.Single(Object.FindObjectsOfType<FireTruck>());
+		Assert.Equal(crew, truck.FiremenInside[0].MyCharacter);
+		Assert.Null(slot.transform.Find("FireEngine(Clone)"));
+		Assert.Equal(FreePlayController.RosterStatus.OnMission, FreePlayController.Instance.VehicleRoster[engine]);
+
+		truck.SendCommand(Unit.CommandType.ReturnToStation, new Unit.CommandParameter(truck.transform.position, truck.gameObject));
+		Frames(200);
+		Assert.Empty(Object.FindObjectsOfType<FireTruck>());
+		Assert.NotNull(slot.transform.Find("FireEngine(Clone)"));
+		Assert.Equal(FreePlayController.RosterStatus.OnStation, FreePlayController.Instance.VehicleRoster[engine]);
+		Assert.Equal(FreePlayController.RosterStatus.OnStation, FreePlayController.Instance.CharacterRoster[crew]);
 	}
 }
