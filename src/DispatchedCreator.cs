@@ -127,7 +127,7 @@ public class DispatchedCreator : MonoBehaviour {
       // Needs driveToPoints to hold at least as many entries as enterExitPoints.
       for (int i = 0; i < enterExitPoints.Count; i++) {
         _path.Add(null);
-        _path[i] = _navigationSystem.CalculatePath(enterExitPoints[i].position, driveToPoints[i].position);
+        _path[i] = _navigationSystem.CalculatePath(enterExitPoints[i].position, driveToPoints[i].position, -1);
       }
     }
 
@@ -283,7 +283,7 @@ public class DispatchedCreator : MonoBehaviour {
     // The path is built on demand for scenes where path 0 did not exist at Start.
     if (_path.Count == 0 || _path[0] == null) { //Needed for mission 1 scene, where path index 0 is built ingame from data.
       if (_path.Count == 0) { _path.Add(null); } //If path is not created we create an empty one.
-      _path[0] = _navigationSystem.CalculatePath(enterExitPoint.position, driveToPoint.position);
+      _path[0] = _navigationSystem.CalculatePath(enterExitPoint.position, driveToPoint.position, -1);
     }
 
     var vehicleInfo = Language.GetAllBeginningWith(truckpref.supportVehicleId, "Vehicles");

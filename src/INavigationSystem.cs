@@ -5,7 +5,7 @@ public interface INavigationSystem
 	/// <summary>
 	/// Returns the path corners from start to end, limited to areas in passableMask.
 	/// </summary>
-	Vector3[] CalculatePath(Vector3 startPoint, Vector3 endPoint, int passableMask = -1);
+	Vector3[] CalculatePath(Vector3 startPoint, Vector3 endPoint, int passableMask);
 	/// <summary>
 	/// Null when no walkable point lies within maxDistance.
 	/// </summary>
