@@ -73,7 +73,7 @@ public class NavigationTests : EngineTest, System.IDisposable
 		Unit unit = MakeUnit(start);
 
 		List<Vector3> track = Move(unit, target, 600);
-		Vector3[] path = NavigationType.Instance.NavigationSystem.CalculatePath(start, target);
+		Vector3[] path = NavigationType.Instance.NavigationSystem.CalculatePath(start, target, -1);
 
 		Assert.IsType<AstarRVOAgent>(unit.GetMovementAgent());
 		Assert.True(Vector3.Distance(unit.transform.position, target) < 1.1f, unit.transform.position.ToString());
@@ -108,7 +108,7 @@ public class NavigationTests : EngineTest, System.IDisposable
 
 		Move(unit, new Vector3(3.5f, 0f, -3.5f), 100);
 
-		Assert.Null(NavigationType.Instance.NavigationSystem.CalculatePath(start, new Vector3(3.5f, 0f, -3.5f)));
+		Assert.Null(NavigationType.Instance.NavigationSystem.CalculatePath(start, new Vector3(3.5f, 0f, -3.5f), -1));
 		Assert.Equal(start, unit.transform.position);
 	}
 
