@@ -37,13 +37,7 @@ public class UIGrid : MonoBehaviour
 
 	public void Reposition()
 	{
-		List<Transform> children = new List<Transform>();
-		for (int i = 0; i < transform.childCount; i++)
-		{
-			Transform child = transform.GetChild(i);
-			if (child != null && (!hideInactive || child.gameObject.activeSelf)) children.Add(child);
-		}
-		if (sorted) children.Sort((a, b) => string.CompareOrdinal(a.name, b.name));
+		List<Transform> children = LayoutChildren(transform, hideInactive, sorted);
 
 		int x = 0;
 		int y = 0;
@@ -67,5 +61,18 @@ public class UIGrid : MonoBehaviour
 				++y;
 			}
 		}
+	}
+
+	// The children a grid or table lays out: active ones only when hideInactive, by name when sorted.
+	internal static List<Transform> LayoutChildren(Transform parent, bool hideInactive, bool sorted)
+	{
+		List<Transform> children = new List<Transform>();
+		for (int i = 0; i < parent.childCount; i++)
+		{
+			Transform child = parent.GetChild(i);
+			if (child != null && (!hideInactive || child.gameObject.activeSelf)) children.Add(child);
+		}
+		if (sorted) children.Sort((a, b) => string.CompareOrdinal(a.name, b.name));
+		return children;
 	}
 }

@@ -29,13 +29,7 @@ public class UITable : MonoBehaviour
 
 	public void Reposition()
 	{
-		List<Transform> children = new List<Transform>();
-		for (int i = 0; i < transform.childCount; i++)
-		{
-			Transform child = transform.GetChild(i);
-			if (child != null && (!hideInactive || child.gameObject.activeSelf)) children.Add(child);
-		}
-		if (sorted) children.Sort((a, b) => string.CompareOrdinal(a.name, b.name));
+		List<Transform> children = UIGrid.LayoutChildren(transform, hideInactive, sorted);
 		if (children.Count == 0) return;
 
 		int cols = columns > 0 ? columns : children.Count;
