@@ -99,8 +99,52 @@ namespace UnityEngine
 			Debug.Log("OpenURL: " + url);
 		}
 
+		// Nothing is drawn: the screenshot is a black PNG of the screen's size times superSize.
 		public static void CaptureScreenshot(string filename, int superSize)
 		{
+			int scale = Math.Max(superSize, 1), width = Screen.width * scale, height = Screen.height * scale;
+			MemoryStream pixels = new MemoryStream();
+			using (System.IO.Compression.ZLibStream zlib = new System.IO.Compression.ZLibStream(pixels, System.IO.Compression.CompressionLevel.Fastest))
+			{
+				byte[] row = new byte[1 + width * 3];
+				for (int y = 0; y < height; y++)
+					zlib.Write(row, 0, row.Length);
+			}
+			using (FileStream file = File.Create(filename))
+			{
+				file.Write(new byte[] { 137, 80, 78, 71, 13, 10, 26, 10 }, 0, 8);
+				byte[] header = new byte[13];
+				WriteBigEndian(header, 0, (uint)width);
+				WriteBigEndian(header, 4, (uint)height);
+				header[8] = 8;
+				header[9] = 2;
+				WritePngChunk(file, "IHDR", header);
+				WritePngChunk(file, "IDAT", pixels.ToArray());
+				WritePngChunk(file, "IEND", new byte[0]);
+			}
+		}
+
+		private static void WritePngChunk(Stream stream, string type, byte[] data)
+		{
+			byte[] chunk = new byte[12 + data.Length];
+			WriteBigEndian(chunk, 0, (uint)data.Length);
+			System.Text.Encoding.ASCII.GetBytes(type, 0, 4, chunk, 4);
+			Array.Copy(data, 0, chunk, 8, data.Length);
+			uint crc = 0xFFFFFFFF;
+			for (int i = 4; i < 8 + data.Length; i++)
+			{
+				crc ^= chunk[i];
+				for (int bit = 0; bit < 8; bit++)
+					crc = (crc & 1) != 0 ? (crc >> 1) ^ 0xEDB88320 : crc >> 1;
+			}
+			WriteBigEndian(chunk, 8 + data.Length, ~crc);
+			stream.Write(chunk, 0, chunk.Length);
+		}
+
+		private static void WriteBigEndian(byte[] buffer, int offset, uint value)
+		{
+			for (int i = 0; i < 4; i++)
+				buffer[offset + i] = (byte)(value >> (24 - 8 * i));
 		}
 
 		// The game's Assets folder: GAME_DATA_PATH, else the first folder holding Assets/Resources

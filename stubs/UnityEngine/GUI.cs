@@ -1,6 +1,6 @@
 // Stand-in for Unity's immediate-mode GUI (engine stand-in): GUI, GUILayout, GUILayoutOption, GUIStyle,
 // GUISkin, RectOffset and GUIUtility, and the GUIElement components GUITexture and GUIText. Nothing is drawn:
-// buttons return false, text fields and toggles return what they were given, unless the host clicked or typed
+// image buttons return false, text fields and toggles return what they were given, unless the host clicked or typed
 // into them (PlayerLoop.ClickGUI/TypeGUI, see GUIInput).
 using System.Collections.Generic;
 
@@ -54,7 +54,7 @@ namespace UnityEngine
 		}
 	}
 
-	// Host input for GUILayout (not Unity's): a queued click or text is taken once by the next matching
+	// Host input for GUILayout and GUI's text buttons (not Unity's): a queued click or text is taken once by the next matching
 	// control drawn. A control is matched by its text (clicks) and by the last Label drawn before it in
 	// this frame's OnGUI pass (a null label: none was drawn, or for clicks: any).
 	internal static class GUIInput
@@ -115,8 +115,8 @@ namespace UnityEngine
 		public static void BeginGroup(Rect position) { }
 		public static void EndGroup() { }
 
-		public static bool Button(Rect position, string text) { return false; }
-		public static bool Button(Rect position, string text, GUIStyle style) { return false; }
+		public static bool Button(Rect position, string text) { return GUIInput.Clicked(text); }
+		public static bool Button(Rect position, string text, GUIStyle style) { return GUIInput.Clicked(text); }
 		public static bool Button(Rect position, Texture image, GUIStyle style) { return false; }
 
 		public static string TextField(Rect position, string text, GUIStyle style) { return text; }

@@ -365,4 +365,48 @@ public class UiHelpersTests : EngineTest
 		button.SendMessage("OnClick");
 		Assert.True(ui.isPlaying);
 	}
+
+	[Fact]
+	public void EachClickOnCallFiretruckSpawnsOneTruck()
+	{
+		GameObject truck = PlayerLoop.CreatePrefab("Tests/Truck", "Truck");
+		truck.AddComponent<Rigidbody>();
+		PlayerUnitySpawner spawner = new GameObject("Spawner").AddComponent<PlayerUnitySpawner>();
+		spawner.PlayerUnit = truck;
+		spawner.SpawnLoc = new GameObject("SpawnLoc").transform;
+		spawner.MoveTarget = new GameObject("MoveTarget").transform;
+		Frames(1);
+		for (int click = 1; click <= 2; click++)
+		{
+			PlayerLoop.ClickGUI("Call Firetruck!");
+			Frames(1);
+			Assert.Equal(click, Object.FindObjectsOfType<Rigidbody>().Length);
+		}
+	}
+
+	[Fact]
+	public void F12InTheWorkshopAndOnTheGameCameraLeavesOneScreenshot()
+	{
+		string folder = Config.GetScreenShotDirectory();
+		new GameObject("Main Camera", typeof(Camera)).tag = "MainCamera";
+		GameObject workshop = new GameObject("ModdingGUI", typeof(ModdingGUI));
+		Frames(1);
+		PlayerLoop.PressKey(KeyCode.F12);
+		Frames(1);
+		PlayerLoop.ReleaseKey(KeyCode.F12);
+		string shot = Assert.Single(System.IO.Directory.GetFiles(folder));
+		byte[] png = System.IO.File.ReadAllBytes(shot);
+		Assert.Equal(new byte[] { 137, 80, 78, 71 }, png[0..4]);
+		Assert.Equal(Screen.width, png[16] << 24 | png[17] << 16 | png[18] << 8 | png[19]);
+		System.IO.File.Delete(shot);
+		Object.Destroy(workshop);
+
+		GameObject bounds = new GameObject("CameraBounds");
+		bounds.AddComponent<BoxCollider>().size = new Vector3(300f, 10f, 300f);
+		Camera.main.gameObject.AddComponent<maxCamera>().cameraBoundCollider = bounds.GetComponent<BoxCollider>();
+		Frames(1);
+		PlayerLoop.PressKey(KeyCode.F12);
+		Frames(1);
+		Assert.Single(System.IO.Directory.GetFiles(folder));
+	}
 }
