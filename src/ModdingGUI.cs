@@ -128,11 +128,11 @@ public class ModdingGUI : MonoBehaviour
             {
                 Destroy(_waterSupplyPointGo);
             }
-            // The marker is copied from the hover object and parented to the hit object's parent,
-            // so it moves with that part of the model. Any earlier marker is destroyed first,
-            // which keeps at most one water supply point.
+            // The marker is copied from the hover object and parented to the model, in whose frame
+            // its position is saved. Any earlier marker is destroyed first, which keeps at most
+            // one water supply point.
             _waterSupplyPointGo = Instantiate(info.hoverGo) as GameObject;
-            _waterSupplyPointGo.transform.parent = info.hitGo.transform.parent;
+            _waterSupplyPointGo.transform.parent = _loadedObject.transform;
             _waterSupplyPointGo.name = "AttachPoint";
             _waterAttachPoint = _waterSupplyPointGo.name;
             _selectingAttachPoint = false;
@@ -152,9 +152,9 @@ public class ModdingGUI : MonoBehaviour
                 Destroy(_pressurePointGo);
             }
             // Works the same way as the water supply marker: one compressor marker, parented
-            // beside the clicked object.
+            // to the model.
             _pressurePointGo = Instantiate(info.hoverGo) as GameObject;
-            _pressurePointGo.transform.parent = info.hitGo.transform.parent;
+            _pressurePointGo.transform.parent = _loadedObject.transform;
             _pressurePointGo.name = "Compressor";
             _pressureAttachPoint = _pressurePointGo.name;
             _selectingAttachPoint = false;
@@ -986,7 +986,7 @@ public class ModdingGUI : MonoBehaviour
                 ModelImporter.SaveObject(parameters);
             }
             // Cancel returns to the mod type choice and leaves the mod name set. Tire, door, water
-            // and pressure data are not cleared.
+            // and pressure data are cleared, so the next vehicle starts clean.
             if (GUILayout.Button("Cancel"))
             {
                 ModelImporter.DestroyLastLoaded();
@@ -996,6 +996,11 @@ public class ModdingGUI : MonoBehaviour
                 _isModdingTypeSet = false;
                 _isPortraitTextureSet = false;
                 _isReadyToLoadModel = false;
+                _tireInfos.Clear();
+                _doorInfos.Clear();
+                _hasWaterSupply = false;
+                _amountString = string.Empty;
+                _hasPressurePoint = false;
             }
         }
     }

@@ -8,9 +8,9 @@ using UnityEngine;
 
 /// <summary>
 /// Loads the OBJ models of mod vehicles and saves the vehicles made in the workshop as mod files.
-/// A model is ready one frame after Load3d: one GameObject named after the file, with a child
-/// holding a mesh for each group or object of the file. Its objects come through the callback and
-/// ObjectLoaded.
+/// A model is ready one frame after Load3d: one GameObject named after the file, with a child at
+/// the centre of each group or object of the file, holding that group's mesh. Its objects come
+/// through the callback and ObjectLoaded.
 /// </summary>
 public class ModelImporter : MonoBehaviour
 {
@@ -205,7 +205,7 @@ public class ModelImporter : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Builds a child of the model from the faces read since the last group; each distinct corner
+	/// Builds a part of the model from the faces read since the last group; each distinct corner
 	/// becomes one mesh vertex.
 	/// </summary>
 	private static void AddPart(List<GameObject> gos, string part, List<FaceIndices[]> faces, List<Vector3> v, List<Vector2> vt, List<Vector3> vn)
@@ -266,7 +266,12 @@ public class ModelImporter : MonoBehaviour
 		GameObject go = new GameObject(part);
 		go.AddComponent<MeshFilter>().mesh = mesh;
 		go.AddComponent<MeshRenderer>();
-		go.transform.parent = gos[0].transform;
+		// Each part hangs from its own pivot at the group's centre, so a wheel turns about itself.
+		// The part keeps its place, since setting the parent keeps the world position.
+		GameObject pivot = new GameObject("Pivot_" + part);
+		pivot.transform.parent = gos[0].transform;
+		pivot.transform.localPosition = mesh.bounds.center;
+		go.transform.parent = pivot.transform;
 		gos.Add(go);
 	}
 

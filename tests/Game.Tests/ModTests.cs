@@ -167,22 +167,22 @@ public class ModTests : EngineTest
 		Frames(1);
 		GameObject model = ModelImporter.GetLastLoadedGameObject();
 		Assert.Equal("truck", model.name);
-		Assert.NotNull(model.transform.Find("Wheel").GetComponent<MeshCollider>());
+		Assert.NotNull(model.transform.FindByName("Wheel").GetComponent<MeshCollider>());
 
 		Type("Select texture (.png)", png);
 		Gui("Load texture");
-		Assert.Equal(64, model.transform.Find("Body").renderer.material.mainTexture.width);
+		Assert.Equal(64, model.transform.FindByName("Body").renderer.material.mainTexture.width);
 		Type("Vehicle name: ", "Tender");
 		Type("Amount of personnel: ", "4");
 		Type("Unit type: (example: DPT)", "TND");
 		Type("Select portrait texture (.png)", DataFolder + "/work/portrait.png");
 
 		Gui("Select tire");
-		ClickOn(model.transform.Find("Wheel").gameObject);
+		ClickOn(model.transform.FindByName("Wheel").gameObject);
 		PlayerLoop.ClickGUI("Rotating");
 		Gui("OK");
 		Gui("Select door");
-		ClickOn(model.transform.Find("Door").gameObject);
+		ClickOn(model.transform.FindByName("Door").gameObject);
 		PlayerLoop.ClickGUI("LeftDoor");
 		PlayerLoop.ClickGUI("Personnel");
 		PlayerLoop.ClickGUI("linear");
@@ -193,7 +193,7 @@ public class ModTests : EngineTest
 		Type("Water amount:", "750");
 		Gui("Create water supply's gameObject");
 		Frames(1);
-		ClickOn(model.transform.Find("Body").gameObject);
+		ClickOn(model.transform.FindByName("Body").gameObject);
 		Gui("Save");
 
 		RescueMod.FindAllMods();
@@ -295,7 +295,7 @@ public class ModTests : EngineTest
 		Mesh tri = gos[2].GetComponent<MeshFilter>().mesh;
 		Assert.Equal(new int[] { 0, 2, 1 }, tri.triangles);
 		Assert.Equal(new Vector3(-1, 1, 0), tri.vertices[1]);
-		Assert.Equal(gos[0].transform, gos[2].transform.parent);
+		Assert.Equal(gos[0].transform, gos[2].transform.parent.parent);
 	}
 
 	[Fact]
@@ -379,5 +379,85 @@ public class ModTests : EngineTest
 		ModelImporter.SaveObject(parameters);
 		document.Load(ModdingSupportManager.GetModPath("Saved") + "Vehicles/Rescue.xml");
 		Assert.Equal("6", document.SelectSingleNode("//charactersslots").InnerText);
+	}
+
+	[Fact]
+	public void ModTruckWheelsTurnAboutThemselvesWhileBodyKeepsItsRotation()
+	{
+		string modPath = WriteTestMod();
+		File.AppendAllText(modPath + "truck.obj", Box("FrontWheel", 6));
+		File.WriteAllText(modPath + "Vehicles/Pumper.xml", VehicleXml.Replace("</tires>", "<tire object='FrontWheel' type='Turning' /></tires>"));
+		RescueMod.FindAllMods();
+		GameObject truck = BuildTruck(RescueMod.GetModByName("TestMod").ModVehicles[0]);
+		Transform body = truck.transform.Find("truck(Clone)");
+		for (int i = 0; i <= 10; i++)
+		{
+			truck.transform.position = new Vector3(0, 0, 0.3f * i);
+			truck.transform.rotation = Quaternion.Euler(0, 3 * i, 0);
+			Frames(1);
+		}
+
+		VehicleWheel[] wheels = truck.GetComponent<VehicleControl>().wheels;
+		Assert.Equal(2, wheels.Length);
+		Assert.Equal("Wheel", ((Transform)Assert.Single(wheels[0].wheelGo.transform)).name);
+		Assert.Equal("FrontWheel", ((Transform)Assert.Single(wheels[1].wheelGo.transform)).name);
+		Assert.True(Vector3.Distance(new Vector3(-6, 0, 0), body.InverseTransformPoint(wheels[1].wheelGo.transform.position)) < 0.01f);
+		Assert.True(Quaternion.Angle(wheels[0].wheelGo.transform.localRotation, Quaternion.identity) > 1f);
+		Assert.True(Quaternion.Angle(wheels[1].wheelGo.transform.localRotation, Quaternion.identity) > 1f);
+		Assert.True(Quaternion.Angle(wheels[1].wheelGo.transform.parent.localRotation, Quaternion.identity) > 1f);
+		Assert.True(Quaternion.Angle(body.localRotation, Quaternion.identity) < 0.01f);
+	}
+
+	[Fact]
+	public void WorkshopCancelStartsNextVehicleWithoutTheLastOnesParts()
+	{
+		string objPath = WriteModelFiles(DataFolder + "/work");
+		File.WriteAllText(DataFolder + "/work/van.obj", Box("Hull", 0) + Box("Tire", 3));
+		MainCamera(new Vector3(0, 0, -10), Vector3.zero);
+		new GameObject("ModEditor", typeof(ModEditor));
+		new GameObject("ModdingGUI", typeof(ModdingGUI));
+		Frames(1);
+		RescueMod.TryCreateRescueMod("Workshop", "", "", "", "1");
+		Gui("Workshop");
+		Gui("Mod");
+		Gui("Create new");
+		Type(null, objPath);
+		Gui("Load");
+		Frames(1);
+		GameObject model = ModelImporter.GetLastLoadedGameObject();
+		Gui("Select tire");
+		ClickOn(model.transform.FindByName("Wheel").gameObject);
+		Gui("OK");
+		Gui("Select door");
+		ClickOn(model.transform.FindByName("Door").gameObject);
+		Gui("OK");
+		Gui("Does vehicle have pressure point?");
+		Gui("Does vehicle have water supply?");
+		Gui("Create water supply's gameObject");
+		Frames(1);
+		ClickOn(model.transform.FindByName("Wheel").gameObject);
+		Vector3 attachPoint = GameObject.Find("AttachPoint").transform.position;
+		Gui("Save");
+		Gui("Cancel");
+		Gui("Mod");
+		Gui("Create new");
+		Type(null, DataFolder + "/work/van.obj");
+		Gui("Load");
+		Frames(1);
+		Gui("Select tire");
+		ClickOn(ModelImporter.GetLastLoadedGameObject().transform.FindByName("Tire").gameObject);
+		Gui("OK");
+		Gui("Save");
+
+		XmlDocument document = new XmlDocument();
+		document.Load(ModdingSupportManager.GetModPath("Workshop") + "Vehicles/truck.xml");
+		Assert.True(Vector3.Distance(attachPoint, Vector3.zero.FromString(document.SelectSingleNode("//waterSupply/position").InnerText)) < 0.01f);
+		document.Load(ModdingSupportManager.GetModPath("Workshop") + "Vehicles/van.xml");
+		Assert.Equal("Tire", document.SelectSingleNode("//tire/@object").Value);
+		Assert.Equal(1, document.SelectNodes("//tire").Count);
+		Assert.Null(document.SelectSingleNode("//door | //containerdoor | //waterSupply | //pressure"));
+		RescueMod.FindAllMods();
+		Vehicle van = RescueMod.GetModByName("Workshop").ModVehicles.Find(delegate(Vehicle v) { return v.PathToXml.EndsWith("van.xml"); });
+		Assert.Equal("Tire", Assert.Single(BuildTruck(van).GetComponent<VehicleControl>().wheels).wheelGo.transform.GetChild(0).name);
 	}
 }
