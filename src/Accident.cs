@@ -489,7 +489,7 @@ public class Accident : MonoBehaviour
             MissionData.didSucceed = !_missionFailed;
             MissionEnded(this);
             // Stop trying to mark the mission as completed, as it has already succeeded/failed
-            CancelInvoke("IsMissionCompleted");
+            CancelInvoke();
         }
 
         return result;

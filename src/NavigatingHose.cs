@@ -78,12 +78,14 @@ public class NavigatingHose : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Solid colliders block, except the floor, characters and what the hose's end belongs to.
+	/// Solid colliders block, except the floor, characters, what the hose's end belongs to and what
+	/// the hose is laid from: the coupler it starts at, else the truck its equipment was stored in.
 	/// </summary>
 	private bool IsBlocked(Vector3 from, Vector3 to) {
 		int mask = ~(1 << LayerMask.NameToLayer("Floor") | 1 << LayerMask.NameToLayer("Character"));
+		Transform laidFrom = fromMainCoupler ? fromMainCoupler.transform : transform.GetComponentInParents<CarryableObject>().lastStorage.transform;
 		foreach(RaycastHit hit in Physics.RaycastAll(from, to - from, Vector3.Distance(from, to), mask)) {
-			if(!hit.collider.isTrigger && hit.transform.root != transform.root) {
+			if(!hit.collider.isTrigger && hit.transform.root != transform.root && hit.transform.root != laidFrom.root) {
 				return true;
 			}
 		}

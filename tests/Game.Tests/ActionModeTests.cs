@@ -741,6 +741,39 @@ public class ActionModeTests : EngineTest
 	}
 
 	[Fact]
+	public void HighPressureHoseFromATenderIsNotStuckAtItAndComesLooseFromACrateOnTheWayBack()
+	{
+		Map();
+		HighPressureHose prefab = Equipment<HighPressureHose>("HighPressureHose", 3);
+		Child(prefab.gameObject, "Hose").AddComponent<NavigatingHose>().maximumLength = 40f;
+		Nozzle(prefab.gameObject, 0f);
+		FireTruck tender = AddTruck("VEH005", new Vector3(0f, 0f, 0f), 0, null, prefab);
+		Vector3 start = Tank(tender, 100f).attachPoint.position;
+		GameObject crate = new GameObject("Crate");
+		crate.transform.position = new Vector3(-3f, 0f, -8f);
+		crate.AddComponent<BoxCollider>().size = new Vector3(2f, 3f, 1f);
+		Fireman fireman = AddFireman("Fireman", new Vector3(-4f, 0f, 2f));
+		fireman.carryableObjectTypes = new string[] { "HighPressureHose" };
+		Frames(2);
+
+		// Taken beside the tender, whose body lies between the fireman and the attach point.
+		Click(0, fireman.transform.position);
+		Click(1, tender.transform.position);
+		Frames(500);
+		NavigatingHose hose = fireman.currentHose;
+		Assert.Equal(new Vector3[] { start }, hose.StuckPoints);
+
+		// Walked out behind the crate, the hose sticks there; walked back, it comes loose.
+		Click(1, new Vector3(-6f, 0f, -12f));
+		Frames(600);
+		Assert.Equal(2, hose.StuckPoints.Count);
+		Assert.True(hose.GetLastStuckPoint().z < -8f);
+		Click(1, new Vector3(-4f, 0f, 2f));
+		Frames(600);
+		Assert.Equal(new Vector3[] { start }, hose.StuckPoints);
+	}
+
+	[Fact]
 	public void FullCompartmentRefusesWhatIsCarriedBack()
 	{
 		Map();

@@ -408,6 +408,20 @@ public class MissionTests : EngineTest
 	}
 
 	[Fact]
+	public void TimeLimitedMissionWonEndsOnceAndBooksItsRewardOnce()
+	{
+		NewCampaign(1);
+		float funds = AssetController.Instance.Economy.CheckBalance();
+		new MissionScene("village01_01");
+		Frames(2);
+
+		PlayerLoop.Run(6, 1f);
+		Assert.Single(Object.FindObjectsOfType<LevelEndedMessage>());
+		Assert.Equal(funds + 1000, AssetController.Instance.Economy.CheckBalance());
+		Assert.Equal(1, AssetController.Instance.CurrentPlayerData.CurrentMission);
+	}
+
+	[Fact]
 	public void MissionFailsWhenItsTimeRunsOut()
 	{
 		NewCampaign(1);
