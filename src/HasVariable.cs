@@ -1,9 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 
-/// <summary>
-/// Check always returns false, so only linked instructions ever run.
-/// </summary>
 public class HasVariable : Condition
 {
     public string variable;
@@ -15,6 +12,6 @@ public class HasVariable : Condition
 
     protected override bool Check()
     {
-        return false;
+        return AssetController.Instance.CurrentPlayerData.Data.StatDictionary.ContainsKey(variable);
     }
 }

@@ -127,7 +127,7 @@ public class PropPlacement : MonoBehaviour {
 				// A release over a GUI-layer widget is a menu click, not a placement.
 				if(!UICamera.hoveredObject || UICamera.hoveredObject.layer != LayerMask.NameToLayer("GUI")) {
 
-
+				if(_movingProp || AssetController.Instance.Economy.CheckBalance() >= _currentlyPlacedProp.Price){
 				_currentlyPlacedObject.Occupy(area);
 
 				SoundManager.Instance.PlayUISound("propPlanted");
@@ -146,9 +146,6 @@ public class PropPlacement : MonoBehaviour {
 					_propToMove = null;
 				}
 				
-				// Funds are checked after the object is already occupying the grid, so a refused
-				// purchase still leaves it placed.
-				if(_movingProp || AssetController.Instance.Economy.CheckBalance() >= _currentlyPlacedProp.Price){
 					Debug.Log ("Prop placed!");
 					UIRoot.Broadcast("PropPlaced", _currentlyPlacedProp);
 					if(!_movingProp){

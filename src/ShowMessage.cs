@@ -31,6 +31,7 @@ public class ShowMessage : EventAction
 
     public override IEnumerator Run()
     {
+        ActionLog.Instance.ShowAction(useID ? Language.Get(id, "Events") : message, ActionLog.Type.Message);
         yield return Ticker.Instance.StartCoroutine(base.Run());
     }
 }

@@ -419,6 +419,26 @@ public class ManagementTests : EngineTest
 		Assert.False(StationGrid.Instance.GetNearest(new Vector3(-1.5f, 0f, 0.5f)).IsFree());
 	}
 
+	// Funds that ran short after the purchase: the release is refused and nothing is placed or paid.
+	[Fact]
+	public void PropThatCanNoLongerBePaidIsNotPlaced()
+	{
+		AssetController.Instance.CurrentPlayerData.IncreaseExperienceLevel();
+		Station();
+		PropShop shop = Shop(StationRoom.Area.Canteen);
+		Frames(1);
+		Click(shop._propTables[0].ItemList[0].GetComponent<PropTableItem>().plusButton);
+		Click(shop.purchaseButton.transform.parent.gameObject);
+		Frames(1);
+		AssetController.Instance.Economy.SubstractFunds(AssetController.Instance.Economy.CheckBalance() - 50f);
+		int props = AssetController.Instance.StationProps.Count;
+		ClickAt(new Vector3(-2.5f, 0f, 0.5f));
+
+		Assert.Equal(props, AssetController.Instance.StationProps.Count);
+		Assert.True(StationGrid.Instance.GetNearest(new Vector3(-2.5f, 0f, 0.5f)).IsFree());
+		Assert.Equal(50f, AssetController.Instance.Economy.CheckBalance());
+	}
+
 	// ---- 3. personnel ----
 
 	// The recruitment menu: firefighter, paramedic and vehicle tables with their card prefabs and
@@ -795,6 +815,38 @@ public class ManagementTests : EngineTest
 		Assert.False(dialog.activeSelf);
 		Assert.True(AssetController.Instance.GetCharacterById("CHAR016").HasTraitNamed("fatigued"));
 		Assert.Equal(funds, AssetController.Instance.Economy.CheckBalance());
+	}
+
+	// A HasVariable event waits for SetVariable; then its message goes to the action log and its
+	// popup opens a message window.
+	[Fact]
+	public void EventWithHasVariableRunsOnceTheVariableIsSetAndShowsItsMessageAndPopup()
+	{
+		AssetController.Instance.CurrentPlayerData.IncreaseExperienceLevel();
+		GameEvent barbecue = ScriptableObject.CreateInstance<GameEvent>();
+		barbecue.id = 2;
+		barbecue.instructions = new Instruction[] {
+			Step<HasVariable>(barbecue, "variable=barbecue",
+				Step<ShowMessage>(barbecue, "id=EVENT_002_MESSAGE"),
+				Step<ShowPopup>(barbecue, "")) };
+		EventHolder.Instance.events.Add(barbecue);
+		Config.RunEventChance = 100;
+		Station();
+		Ticker.Instance.TogglePause();
+		Frames(55);
+		Assert.False(barbecue.HasRun);
+		Assert.NotEqual("The crew enjoyed the barbecue.", LastLogLine());
+		Assert.Null(Object.FindObjectOfType<MessageWindow>());
+		Ticker.Instance.StartCoroutine(Step<SetVariable>(barbecue, "variable=barbecue;value=yes").Run());
+		Frames(55);
+		Ticker.Instance.Pause();
+		Config.RunEventChance = 20;
+
+		Assert.True(barbecue.HasRun);
+		Assert.Equal("The crew enjoyed the barbecue.", LastLogLine());
+		MessageWindow window = Object.FindObjectOfType<MessageWindow>();
+		Assert.True(window.gameObject.activeSelf);
+		Assert.Equal("The crew holds a barbecue in the yard.", window.messageLabel.text);
 	}
 
 	// ---- 8. magazine and help ----
