@@ -3,6 +3,7 @@
 // DontDestroyOnLoad is destroyed, the scene the host registered is built, OnLevelWasLoaded is sent),
 // Quit, the data folders, and the facts of this machine (a Linux player, offline).
 using System;
+using System.Buffers.Binary;
 using System.IO;
 
 namespace UnityEngine
@@ -114,8 +115,8 @@ namespace UnityEngine
 			{
 				file.Write(new byte[] { 137, 80, 78, 71, 13, 10, 26, 10 }, 0, 8);
 				byte[] header = new byte[13];
-				WriteBigEndian(header, 0, (uint)width);
-				WriteBigEndian(header, 4, (uint)height);
+				BinaryPrimitives.WriteUInt32BigEndian(header, (uint)width);
+				BinaryPrimitives.WriteUInt32BigEndian(header.AsSpan(4), (uint)height);
 				header[8] = 8;
 				header[9] = 2;
 				WritePngChunk(file, "IHDR", header);
@@ -127,7 +128,7 @@ namespace UnityEngine
 		private static void WritePngChunk(Stream stream, string type, byte[] data)
 		{
 			byte[] chunk = new byte[12 + data.Length];
-			WriteBigEndian(chunk, 0, (uint)data.Length);
+			BinaryPrimitives.WriteUInt32BigEndian(chunk, (uint)data.Length);
 			System.Text.Encoding.ASCII.GetBytes(type, 0, 4, chunk, 4);
 			Array.Copy(data, 0, chunk, 8, data.Length);
 			uint crc = 0xFFFFFFFF;
@@ -137,14 +138,8 @@ namespace UnityEngine
 				for (int bit = 0; bit < 8; bit++)
 					crc = (crc & 1) != 0 ? (crc >> 1) ^ 0xEDB88320 : crc >> 1;
 			}
-			WriteBigEndian(chunk, 8 + data.Length, ~crc);
+			BinaryPrimitives.WriteUInt32BigEndian(chunk.AsSpan(8 + data.Length), ~crc);
 			stream.Write(chunk, 0, chunk.Length);
-		}
-
-		private static void WriteBigEndian(byte[] buffer, int offset, uint value)
-		{
-			for (int i = 0; i < 4; i++)
-				buffer[offset + i] = (byte)(value >> (24 - 8 * i));
 		}
 
 		// The game's Assets folder: GAME_DATA_PATH, else the first folder holding Assets/Resources
