@@ -11,7 +11,8 @@ public class ShowPopup : EventAction
 
     public override IEnumerator Run()
     {
-        MessageWindow mw = GUIHelper.Instance.CreateMessageWindow(Language.Get("EVENT_" + myEvent.id.ToString("000") + "_DESCRIPTION", "Events"), Language.Get("EVENT_" + myEvent.id.ToString("000") + "_TITLE", "Events"), Language.Get("DM_ERROR_BUTTON"), false);
+        string filesPrefix = "EVENT_" + myEvent.id.ToString("000");
+        MessageWindow mw = GUIHelper.Instance.CreateMessageWindow(Language.Get(filesPrefix + "_DESCRIPTION", "Events"), Language.Get(filesPrefix + "_TITLE", "Events"), Language.Get("DM_ERROR_BUTTON"), false);
         mw.ShowMessage(true);
         yield return Ticker.Instance.StartCoroutine(base.Run());
     }
