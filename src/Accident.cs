@@ -223,6 +223,10 @@ public class Accident : MonoBehaviour
     {
         for(int i = 0; i < _randomMissionItems.Length; i++)
         {            
+            if(_randomMissionItems[i] == null)
+            {
+                continue;
+            }
             RandomlyActivateMissionItem(_randomMissionItems[i].gameObject, _randomMissionItems[i].changeForItemToActivate);
         }
         ActivateMissionObjects();
@@ -341,8 +345,9 @@ public class Accident : MonoBehaviour
     {
         _isRunning = false;
 
-		// Only the play-time counter is cancelled here; the repeating IsMissionCompleted invoke
-		// from StartCheckingMissionConditions is not.
+		// Both the play-time counter and the repeating IsMissionCompleted invoke from
+		// StartCheckingMissionConditions are cancelled here.
+		CancelInvoke("IsMissionCompleted");
 		if(!string.IsNullOrEmpty(_playTimeCounterName))
 		{
 			CancelInvoke(_playTimeCounterName);
@@ -366,6 +371,7 @@ public class Accident : MonoBehaviour
 
         // Objectives are reset and the clock zeroed so the same accident can be started again.
         _playTime = 0;
+        _missionFailed = false;
         gameObject.SetActive(false);
     }
 
