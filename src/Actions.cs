@@ -46,10 +46,13 @@ public class ChangeCharacterValue : CharacterAction
     protected override IEnumerator Run(Character[] all)
     {
         UnityEngine.Debug.Log(all.Length);
-        // Only the first character is changed; an empty array throws.
-        if (!all[0].ChangeValue(this.variable, (int)this.amount))
+        // Every character in the array is changed.
+        foreach (Character character in all)
         {
-            UnityEngine.Debug.LogError("Character " + all[0].LastName + " has no variable called " + this.variable);
+            if (!character.ChangeValue(this.variable, (int)this.amount))
+            {
+                UnityEngine.Debug.LogError("Character " + character.LastName + " has no variable called " + this.variable);
+            }
         }
         yield return null;
     }
