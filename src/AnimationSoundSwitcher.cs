@@ -6,6 +6,7 @@ public class AnimationSoundSwitcher : MonoBehaviour
 	
 	private bool audioSourceIsPresent = false;
 	private float sourceVolume;
+	private bool wasPlayingBeforePause = false;
 	
 
 	private void Start ()
@@ -101,6 +102,10 @@ public class AnimationSoundSwitcher : MonoBehaviour
 		
 		if (audioSourceIsPresent)
 		{
+			if (audio.isPlaying)
+			{
+				wasPlayingBeforePause = true;
+			}
 			audio.Pause();
 		}
 	}
@@ -122,8 +127,9 @@ public class AnimationSoundSwitcher : MonoBehaviour
 			return;
 		}
 		
-		if (audioSourceIsPresent)
+		if (audioSourceIsPresent && wasPlayingBeforePause)
 		{
+			wasPlayingBeforePause = false;
 			audio.Play();
 		}
 	}
