@@ -144,6 +144,10 @@ public class ArticleDisplay : MonoBehaviour {
     private void SetupPage()
     {        
         Page page = _article.GetPage(_currentPage);
+        if (page == null)
+        {
+            return;
+        }
         Transform pageTop = _scrollView.FindByName("PageTop");
 
         //set label
