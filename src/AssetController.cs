@@ -3,6 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Xml;
 using System;
+using System.Globalization;
 
 /// <summary>
 /// Singleton holding the loaded catalogues (crew, vehicles, props, traits, magazines, help topics,
@@ -290,8 +291,8 @@ public class AssetController {
     }
 
     /// <summary>
-    /// Price and required rank are parsed with float.Parse and int.Parse without a culture, so the
-    /// localized entries must be numbers in the current culture's format.
+    /// Price is parsed with the invariant culture. Required rank is parsed with int.Parse without
+    /// a culture, so that entry must be a number in the current culture's format.
     /// </summary>
     private static void ReadPropInfo()
     {
@@ -305,7 +306,7 @@ public class AssetController {
             string idString = node.Attributes["id"].Value.ToString();
 
             string name = Language.Get(idString + "_NAME", propFile);
-            float price = float.Parse(Language.Get(idString + "_PRICE", propFile));
+            float price = float.Parse(Language.Get(idString + "_PRICE", propFile), CultureInfo.InvariantCulture);
             string tag = Language.Get(idString + "_TAG", propFile);
             bool isOkToHaveMultiple = true;
             string icon = Language.Get(idString + "_ICON", propFile);
@@ -915,8 +916,9 @@ public class AssetController {
         get
         {
             // The start index is set by RandomizeStartIndex. If crew are dismissed after it was
-            // drawn, the index can lie past the new count and the first access throws.
-            int si = this._randomStartIndex;
+            // drawn, the index is wrapped to the new count.
+            int count = this.PlayersCharacters.Count;
+            int si = count > 0 ? this._randomStartIndex % count : 0;
             List<Character> characters = new List<Character>();
 
             for (int i = 0; i < this.PlayersCharacters.Count; i++)
