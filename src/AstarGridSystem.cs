@@ -46,6 +46,8 @@ public class AstarGridSystem : MonoBehaviour, INavigationSystem
 	public Vector3[] CalculatePath(Vector3 startPoint, Vector3 endPoint, int passableMask)
 	{
 		Path path = _seeker.GetNewPath(startPoint, endPoint);
+		_seeker.StartPath(path);
+		AstarPath.WaitForPath(path);
 		// Wait for the path calculation to finish.
 		while (!path.IsDone())
 		{

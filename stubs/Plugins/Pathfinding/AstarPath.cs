@@ -27,6 +27,13 @@ public class AstarPath : MonoBehaviour
 			active = null;
 	}
 
+	/// <summary>
+	/// Paths are searched as soon as they are started, so a started path is already done here.
+	/// </summary>
+	public static void WaitForPath(Path p)
+	{
+	}
+
 	public void Scan()
 	{
 		astarData.gridGraph.Scan();
