@@ -288,7 +288,7 @@ public class BurningObject : TaskTarget, IHeater {
                 if (col) {
                     var burningObject = col.GetComponent<BurningObject>();
                     // Only objects in the same room receive this object as a heater.
-                    if (burningObject && burningObject.CurrentRoom == this.CurrentRoom) {
+                    if (burningObject && burningObject != this && burningObject.CurrentRoom == this.CurrentRoom) {
                         burningObject.SetHeater(this);
                     }
                     else {
@@ -329,10 +329,11 @@ public class BurningObject : TaskTarget, IHeater {
     public float GetHeatAt(Vector3 pos, Room room)
     {
         float heat = 0;
-        // Linear falloff with distance, relative to ambient; room is not used.
+        // Linear falloff with distance, never below ambient, returned as a temperature like
+        // Opening's; room is not used.
         heat = System.Math.Max(0, this.temperature - Environment.Singleton.ambientTemperature - (pos - this.transform.position).magnitude * Environment.Singleton.heatDissipationFactor);
 
-        return heat;
+        return Environment.Singleton.ambientTemperature + heat;
     }
 
     public Vector3 GetHeatPosition()
