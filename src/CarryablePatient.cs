@@ -44,8 +44,8 @@ public class CarryablePatient : CarryableObject {
 		else
 		{
 			patient.transform.parent = fireman.carriedObjectAttachPoint;
-			this.transform.localPosition = Vector3.zero;
-			this.transform.localRotation = Quaternion.identity;
+			patient.transform.localPosition = Vector3.zero;
+			patient.transform.localRotation = Quaternion.identity;
 		}
 
 		if (this.previousState == State.Carried)
