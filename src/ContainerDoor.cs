@@ -67,9 +67,9 @@ public class ContainerDoor : MonoBehaviour {
         // slides to y 1.0.
         _slidePositionL.y = _originalPosition.y + transform.localScale.y;
         _slidePositionR = _slidePositionL;
-        // Negates the whole Y, not just the offset: with y 0.2 and scale 0.8, L is 1.0 and R is
-        // -1.0.
-        _slidePositionR.y = -_slidePositionR.y;
+        // Subtracts the same offset instead: with y 0.2 and scale 0.8, L is 1.0 and R is
+        // -0.6.
+        _slidePositionR.y = _originalPosition.y - transform.localScale.y;
     }
 
     private void SetupAccess() {
@@ -208,16 +208,12 @@ public class ContainerDoor : MonoBehaviour {
     }
 
     /// <summary>
-    /// Scales Z to 0 with the same delegate as open; for non-hatch types that delegate is RotateTo
-    /// or MoveTo, which read the "z" key differently.
+    /// Opens the door with its own open tween, without the oncomplete that shuts it again, so
+    /// it stays open until CloseDoor; for a hatch that scales Z to 0.
     /// </summary>
     public void Attach() {
-		Hashtable table = iTween.Hash(
-					"name", "openhatch",
-					"ignoretimescale", false,
-					"time", time,
-					"z", 0,
-					"easetype", easetype);
+		Hashtable table = (Hashtable)_access.start.Clone();
+		table.Remove("oncomplete");
 
 		_access.tweenDelegate(gameObject, table);
     }

@@ -34,7 +34,7 @@ public class TweenAndEffectsTests : EngineTest
 	[InlineData(ContainerDoor.AccessType.Hatch, 0f, 1f)]
 	[InlineData(ContainerDoor.AccessType.RightDoor, 270f, 0f)]
 	[InlineData(ContainerDoor.AccessType.Trunk, 90f, 0f)]
-	[InlineData(ContainerDoor.AccessType.RightSlideDoor, -1f, 0.2f)]
+	[InlineData(ContainerDoor.AccessType.RightSlideDoor, -0.6f, 0.2f)]
 	public void EachDoorTypeTweensItsOwnPart(ContainerDoor.AccessType type, float open, float closed)
 	{
 		GameObject door;
