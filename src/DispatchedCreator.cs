@@ -233,7 +233,7 @@ public class DispatchedCreator : MonoBehaviour {
     BoxCollider boxCollider = vehiclePrefab.GetComponent<BoxCollider>();
     // A new vehicle waits until the last spawned one is more than 1.5 times the prefab's length
     // from the spawn point; for example, a box 6 deep needs more than 9.
-    return (_lastSpawned == null || boxCollider == null || (_lastSpawned.transform.position - enterExitPoints[spawnIndex].position).magnitude > boxCollider.size.z * 1.5f) && IsFreeSpawnpoint(enterExitPoints[spawnIndex].position, boxCollider.extents.magnitude);
+    return (_lastSpawned == null || boxCollider == null || (_lastSpawned.transform.position - enterExitPoints[spawnIndex].position).magnitude > boxCollider.size.z * 1.5f) && IsFreeSpawnpoint(enterExitPoints[spawnIndex].position, boxCollider != null ? boxCollider.extents.magnitude : 0f);
   }
 
   private void InstantiateFiremenInsideVehicle(FireTruck fireTruck, Vehicle vehicle) {
@@ -245,6 +245,7 @@ public class DispatchedCreator : MonoBehaviour {
       if (prefabFireman == null) {
         Debug.LogError("No character found!");
         Debug.Break();
+        continue;
       }
 
       Fireman script = (Instantiate(prefabFireman.gameObject) as GameObject).GetComponent<Fireman>();
