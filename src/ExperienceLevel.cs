@@ -107,6 +107,7 @@ public class ExperienceLevel : MonoBehaviour
     /// </summary>
     public bool CheckIncrease()
     {
+        SetExperienceLevel();
         if (_currentRank < _maxRank)
         {
             // _currentRank is zero-based, so ranks[_currentRank] holds the requirements for
@@ -114,7 +115,7 @@ public class ExperienceLevel : MonoBehaviour
             _rank = ranks[_currentRank];
 
             // Exact equality, not >=, so a promotion only fires on the call made when the count
-            // lands on the threshold; these fields are set once when Instance is first read.
+            // lands on the threshold; these fields are refreshed at the start of this call.
             if (_rank.missionsToRankUp == _completedLevels)
             {
                 // The rank is raised before rewards are given, so playerRankChanged (handled by
@@ -272,8 +273,8 @@ public class ExperienceLevel : MonoBehaviour
                 }
             }
             // Random.Range with int bounds excludes the upper bound, so the index stays within the
-            // list; if no unhired rookie of this profession exists, the count is 0 and the
-            // indexing below throws.
+            // list; if no unhired rookie of this profession exists, the loop stops.
+            if (characters.Count == 0) break;
             int index = UnityEngine.Random.Range(0, characters.Count);
             Character character = characters[index];
             AssetController.Instance.HireCharacter(character, true, true);
