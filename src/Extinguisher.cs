@@ -152,9 +152,9 @@ public class Extinguisher : MonoBehaviour {
                 }
         }
 
-        // Without a truck, extinguishing is always allowed.
+        // Without a truck, extinguishing is allowed only from a connected supply.
         if(fireTruck == null) {
-            return true;
+            return ConnectedSupply != null;
         }
 
         return false;
