@@ -535,8 +535,8 @@ public class FireTruck : Unit {
 
 		//stop driving path
 		if(!CheckIfNothingIsConnected()) {
-			// Uses OR, so a null waypointSystem with followingWaypoint set would throw here.
-			if(followingWaypoint || waypointSystem != null) {
+			// Ends the path only while following one with a waypoint system present.
+			if(followingWaypoint && waypointSystem != null) {
 				waypointSystem.DoneWithThePath();
 				followingWaypoint = false;
 			}
@@ -1110,8 +1110,8 @@ public class FireTruck : Unit {
 				vehicle = AssetController.Instance.GetVehicleById(ft.supportVehicleId);
 			}
 		}
-		// A truck with no vehicle anywhere passes this check and then fails on vehicle.ModelName.
-		if(vehicle == null && ft == null){
+		// Without a vehicle from any source there is no model to look up.
+		if(vehicle == null){
 			return null;
 		}
 		
