@@ -93,6 +93,7 @@ public class Firehose : CarryableObject {
 			if(i >= 0) {
 				Transform t = coupler.TakeHosePoint(i, fireman.currentHose);
 				fireman.currentHose.StartLaying(t.position, t.forward);
+				GetComponentInChildren<Extinguisher>().ConnectedSupply = coupler.AttachedWaterSupply;
 			}
 
 			_carryhoseRenderer.enabled = false;
