@@ -463,12 +463,18 @@ public class Fireman : Unit
 	public void AttachHoseToSupply( CommandParameter param )
 	{
 		WaterSupply supply = param.target.GetComponent<WaterSupply>();
-		// Value is read without a null check, so a ground position must always be found below the
-		// attach point.
+		// If no ground position is found below the attach point, the attach task starts at once.
 		Vector3? position = GetPositionOnGround(supply.attachPoint.position);
 
 		NextTask = new AttachHose( this, supply );
-		CurrentTask = new MoveTo(this, position.Value, null, containerPickupDistance * 0.5f);
+		if (position != null)
+		{
+			CurrentTask = new MoveTo(this, position.Value, null, containerPickupDistance * 0.5f);
+		} else
+		{
+			CurrentTask = NextTask;
+			NextTask = null;
+		}
 	}
 
 	public void AttachHoseToCoupler( CommandParameter param )
