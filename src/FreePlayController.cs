@@ -29,6 +29,7 @@ public class FreePlayController : MonoBehaviour
 	private int _completedMissions;
 	private int _failedMissions;
 	private int _points;
+	private HashSet<Accident> _failedAccidents = new HashSet<Accident>();
 	
 	private List<String> _fireMessageLines;
 	private List<String> _medicalMessageLines;
@@ -125,6 +126,9 @@ public class FreePlayController : MonoBehaviour
 	}
 	
 	private void HandleMissionFailed(Accident obj) {
+		if (!_failedAccidents.Add(obj)) {
+			return;
+		}
 		_failedMissions++;
 		if(DidFreePlayFail()) {
 			FreePlayFailed();
@@ -132,8 +136,8 @@ public class FreePlayController : MonoBehaviour
 	}
 
 	/// <summary>
-	/// A failed mission is counted in HandleMissionFailed and then reduced by one here, so the two
-	/// changes cancel if both events fire for the same accident.
+	/// A failed mission is counted once per run of an accident, whether HandleMissionFailed, this
+	/// method, or both see it.
 	/// </summary>
 	private void HandleMissionEnded(Accident accident) 
 	{
@@ -145,9 +149,12 @@ public class FreePlayController : MonoBehaviour
 			Pager.Instance.CreateMissionEndedLine(Language.Get("BEEPER_SUCCESS_BANTER_01", "Freeplay"),true);
 
 			TryToIncreaceDifficulty();
-		}else
+		}else if (_failedAccidents.Add(accident))
 		{
-			_failedMissions--;
+			_failedMissions++;
+			if(DidFreePlayFail()) {
+				FreePlayFailed();
+			}
 		}
 		
 		accident.StopMission();
@@ -162,7 +169,7 @@ public class FreePlayController : MonoBehaviour
 	}
 	
 	private bool DidFreePlayFail() {
-		// Free play ends on the fourth net failure.
+		// Free play ends on the fourth failure.
 		return _failedMissions > 3;
 	}
 	
@@ -245,6 +252,7 @@ public class FreePlayController : MonoBehaviour
 			Pager.Instance.CreateMessageLine(message, Pager.MissionType.Rescue);
 		}
 		
+		_failedAccidents.Remove(accident);
 		accident.StartMission();
 		
 		return accident;
