@@ -37,6 +37,7 @@ public class FreeplayStationManager : MonoBehaviour
 	}
 	
 	private List<SpawnedVehicleModel> _vehicles = new List<SpawnedVehicleModel>();
+	private Queue<SpawnedVehicleModel> _pendingModels = new Queue<SpawnedVehicleModel>();
 
 	private void Awake()
 	{
@@ -245,18 +246,21 @@ public class FreeplayStationManager : MonoBehaviour
 	}
 	
 	/// <summary>
-	/// Callback for an asynchronously loaded model; it fills the most recent record and then
-	/// unsubscribes itself.
+	/// Callback for an asynchronously loaded model; it fills the oldest pending record and
+	/// unsubscribes itself once no record is pending.
 	/// </summary>
 	private void SpawnModel (GameObject loaded)
 	{
-		VehicleEnterPoint baseTransform = FindFreeSlot();
+		SpawnedVehicleModel record = _pendingModels.Dequeue();
+		VehicleEnterPoint baseTransform = record.slot.GetComponent<VehicleEnterPoint>();
 		baseTransform.Available = false;			
 		loaded.transform.parent = baseTransform.transform;
 		loaded.transform.position = baseTransform.transform.position;			 
 		loaded.transform.localRotation = Quaternion.Euler(0,180,0);
-		_vehicles[_vehicles.Count-1].prefab = loaded;
-		ModelImporter.ObjectLoaded -= SpawnModel;
+		record.prefab = loaded;
+		if (_pendingModels.Count == 0) {
+			ModelImporter.ObjectLoaded -= SpawnModel;
+		}
 	}
 	
 	/// <summary>
@@ -274,9 +278,13 @@ public class FreeplayStationManager : MonoBehaviour
 		
 		if (prefab == null) {
 			ModdedFireTruck.LoadCustomVehicleModel(vehicle.PathToXml);
-			// The model arrives later through SpawnModel, which marks the slot as taken only at
-			// that point.
-			ModelImporter.ObjectLoaded += SpawnModel;
+			// The model arrives later through SpawnModel; the slot is marked as taken now so
+			// later vehicles skip it.
+			baseTransform.Available = false;
+			if (_pendingModels.Count == 0) {
+				ModelImporter.ObjectLoaded += SpawnModel;
+			}
+			_pendingModels.Enqueue(_vehicles[_vehicles.Count-1]);
 			return;
 		}
 		
