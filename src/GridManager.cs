@@ -28,6 +28,7 @@ public class GridManager : MonoBehaviour {
 			// Casts from 1 unit above the node down to 0.5 below it, so only colliders close to
 			// the node's height count.
 			RaycastHit[] raycastHits = Physics.RaycastAll(startRaycast, (endRaycast - startRaycast).normalized, 1.5f);
+			bool hitNavPlane = false;
 
 			foreach (RaycastHit raycastHit in raycastHits)
 			{
@@ -46,10 +47,16 @@ public class GridManager : MonoBehaviour {
 
 				if (raycastHit.collider.gameObject.name == "_NavPlane")
 				{
-					// Checked after the setter, so a "_NavPlane" hit always leaves the node
+					// Also applied after all hits, so a "_NavPlane" hit always leaves the node
 					// unwalkable.
 					nodes[i].walkable = false;
+					hitNavPlane = true;
 				}
+			}
+
+			if (hitNavPlane)
+			{
+				nodes[i].walkable = false;
 			}
 
 		}
