@@ -117,6 +117,7 @@ using System.Collections.Generic;
                                                           (cg + gridref.GridSize - 1) +
                                                           (gridref.GridSearch.Length * i)]] == true)
                                             {
+                                                if ((cg - gridref.GridSize - 1) + (gridref.GridSearch.Length * i) >= 0)
                                                 if (gridref.IsObstacle[
                                                           gridref.GridSearch2[
                                                               (cg - gridref.GridSize) + (gridref.GridSearch.Length * i)]] ==
