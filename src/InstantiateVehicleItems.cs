@@ -57,6 +57,7 @@ public class InstantiateVehicleItems : MonoBehaviour {
 	void DestroyAllVehileItems() {
 		GameObject[] vehicleObjects = GameObject.FindGameObjectsWithTag("vehicleItem");
 		foreach(GameObject obj in vehicleObjects) { 
+			obj.transform.parent = null;
 			Destroy(obj);
 		}
 	}
