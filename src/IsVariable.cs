@@ -14,7 +14,8 @@ public class IsVariable : Condition
 
     protected override bool Check()
     {
-        // The dictionary indexer throws when the variable has never been set.
-        return AssetController.Instance.CurrentPlayerData.Data.StatDictionary[variable] == value;
+        // A variable that has never been set does not match.
+        string stored;
+        return AssetController.Instance.CurrentPlayerData.Data.StatDictionary.TryGetValue(variable, out stored) && stored == value;
     }
 }
