@@ -60,9 +60,10 @@ public class MMCamera : MonoBehaviour
 		Character selectedCharacter = MMCommandSystem.Instance.SelectedCharacter;
 		
 		if(selectedCharacter != null) {
-			// .gameObject is taken before the null check, so a missing fireman fails here and
-			// never reaches the check.
-			GameObject fireman = _mmManager.GetFiremanObjectByCharacter(selectedCharacter).gameObject;
+			// .gameObject is taken only when the manager returns a fireman; otherwise fireman
+			// stays null for the check below.
+			var firemanObject = _mmManager.GetFiremanObjectByCharacter(selectedCharacter);
+			GameObject fireman = firemanObject != null ? firemanObject.gameObject : null;
 			Transform cameraAnchorTransform = null;
 			if(fireman != null) {
 				cameraAnchorTransform = fireman.transform.FindByName("CameraAnchor");
