@@ -229,6 +229,7 @@ public class MMCommandSystem : MonoBehaviour
         firstEntryPos.x += 50;
 
         _prop = sgo;
+        _wasPauseOn = PauseMenu.Instance.GetPauseState();
 
         Prop prop = AssetController.Instance.GetStationPropByObject(sgo).GetProp();
 
