@@ -24,7 +24,7 @@ public class MMFiremanAnimator : MonoBehaviour
 	void Awake()
 	{
 		// This requires a MoveFiremanInStation component on the same object. Without an Animation,
-		// Awake returns before subscribing, and the unsubscribe in OnDisable is then a no-op.
+		// OnEnable does not subscribe, and the unsubscribe in OnDisable is then a no-op.
 		_animation = GetComponent<Animation>();
         _characterController = GetComponent<CharacterController>();
 
@@ -34,9 +34,15 @@ public class MMFiremanAnimator : MonoBehaviour
             return;
 		}
 
+        PlayAnimation(animNameIdle, WrapMode.Loop, MMAnimationState.Idle);
+    }
+
+    private void OnEnable()
+    {
+        if (_animation == null)
+            return;
         GetComponent<MoveFiremanInStation>().firemanStartedWalking += CharacterStartsMoving;
         GetComponent<MoveFiremanInStation>().firemanStoppedWalking += CharacterStopsMoving;
-        PlayAnimation(animNameIdle, WrapMode.Loop, MMAnimationState.Idle);
     }
 	
     private void OnDisable()
