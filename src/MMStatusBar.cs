@@ -38,7 +38,7 @@ public class MMStatusBar : MonoBehaviour {
 
 		// Add listeners
 		AssetController.Instance.Time.DayChanged += UpdateDayLabel;
-		// Only DayChanged is removed in OnDisable; the other handlers stay subscribed.
+		// All handlers are removed in OnDestroy.
 		AssetController.Instance.Economy.fundsChanged += UpdateFundsLabel;
 		AssetController.Instance.CharacterHired += UpdatePersonnelLabel;
 		AssetController.Instance.VehicleBoughtOrSold += UpdateVehicleLabel;
@@ -104,9 +104,15 @@ public class MMStatusBar : MonoBehaviour {
 		GUIHelper.Instance.CreateTooltip(maintenanceTooltip, Language.Get("MM_STATUSBAR_TOOLTIP_MAINTENANCE"), tooltipOffset, null, tooltipWidth, false);
 	}
 	
-	void OnDisable() {
+	void OnDestroy() {
 		// Remove listeners
 		AssetController.Instance.Time.DayChanged -= UpdateDayLabel;
+		AssetController.Instance.Economy.fundsChanged -= UpdateFundsLabel;
+		AssetController.Instance.CharacterHired -= UpdatePersonnelLabel;
+		AssetController.Instance.VehicleBoughtOrSold -= UpdateVehicleLabel;
+		ExperienceLevel.VehicleAwarded -= UpdateVehicleLabel;
+		AssetController.Instance.CurrentPlayerData.playerRankChanged -= UpdatePlayerRankLabel;
+		Ticker.Instance.tick -= UpdateMaintenanceLabel;
 	}
 
 	/// <summary>
