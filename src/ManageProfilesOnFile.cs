@@ -100,6 +100,8 @@ public class ManageProfilesOnFile : MonoBehaviour
 
     public bool CheckIfProfileExsists(string name)
     {
+        if (_profiles == null)
+            return false;
         foreach (var profile in _profiles)
         {
             if (profile.name == name)
