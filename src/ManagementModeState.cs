@@ -53,8 +53,10 @@ public class ManagementModeState : MonoBehaviour {
 
 				assetManager.GetComponent<ManagementModeManager>().SetCommandSystemActive(false);
 				// Deactivate the management mode camera
-				Camera.main.gameObject.SetActive(false);
+				managementModeCamera.gameObject.SetActive(false);
 			} else if (_state == State.ManagementMode) {
+				// Reactivate the management mode camera
+				managementModeCamera.gameObject.SetActive(true);
 				// A GameObject named "DispatchMode" must exist, or this throws.
 				GameObject dispatchModeGO = GameObject.Find("DispatchMode");
 				dispatchModeGO.BroadcastMessage("OnManagementModeActive");
