@@ -27,8 +27,8 @@ public class MapCreator : MonoBehaviour {
 	private string                         _modDescription = string.Empty;
 	
 	/// <summary>
-	/// Keyed by the plane object, so entries for destroyed planes stay here and become invalid
-	/// keys.
+	/// Keyed by the plane object; HandleCreateMap moves the entries of the old planes to the new
+	/// planes in the same places.
 	/// </summary>
 	private Dictionary<GameObject, Texture2D> _textures  = new Dictionary<GameObject, Texture2D>();
 	
@@ -130,6 +130,21 @@ public class MapCreator : MonoBehaviour {
 	/// <param name="size">The width and heigh of the map in the game</param>
 	private void HandleCreateMap(int size)
 	{
+		// Textures of old planes are kept by plane position so they can move to the new planes.
+		var texturesByPosition = new Dictionary<Vector3, Texture2D>();
+		if (_mapFloorPlanes != null)
+		{
+			foreach (var plane in _mapFloorPlanes)
+			{
+				Texture2D texture;
+				if (_textures.TryGetValue(plane, out texture))
+				{
+					texturesByPosition[plane.transform.position] = texture;
+					_textures.Remove(plane);
+				}
+			}
+		}
+
 		// Old planes are destroyed first so the new size can reuse names and positions.
 		DestroyPrevious();
 
@@ -137,7 +152,16 @@ public class MapCreator : MonoBehaviour {
 		// 16 is the tile scale passed for each plane.
 		_mapFloorPlanes     = ModdingSupportManager.Instance.CreateFloorPlanes(size, _mapParent, 16);
 		
-		// Textures still keyed to destroyed planes are applied again here.
+		foreach (var plane in _mapFloorPlanes)
+		{
+			Texture2D texture;
+			if (texturesByPosition.TryGetValue(plane.transform.position, out texture))
+			{
+				_textures[plane] = texture;
+			}
+		}
+
+		// Textures of the old planes are applied again here to the new planes in the same places.
 		SetTextures();
 	}
 
