@@ -91,6 +91,8 @@ public class MapEditorGUI : MonoBehaviour {
 		DrawSetModNameGUI();
 		DrawSetModDescriptionGUI();
 		
+		DrawSelectMapFloorTexturesGUI();
+		
 		DrawSelectedObjectManipulationGUI();
 		
 		DrawCreateMapFloorGUI();
