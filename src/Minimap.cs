@@ -718,12 +718,12 @@ public class Minimap : MonoBehaviour {
 			mouseIndicatorPositionY = positionOnMinimap.y - _height / 2;
 			cameraMovePositionX = mouseIndicatorPositionX / _width * _mapWidth + _mapWidth / 2 - offsetFromBorder / _width * _mapWidth;
 			// The vertical term uses the width-based offset scale on every corner.
-			cameraMovePositionY = mouseIndicatorPositionY / _height * _mapHeight - _zCorrection - offsetFromBorder / _width * _mapWidth;
+			cameraMovePositionY = mouseIndicatorPositionY / _height * _mapHeight + _zCorrection - offsetFromBorder / _width * _mapWidth;
 		} else if(position == Anchor.BottomRight) {
 			mouseIndicatorPositionX = Input.mousePosition.x - absoluteX;
 			mouseIndicatorPositionY = Input.mousePosition.y - _height / 2;
 			cameraMovePositionX = mouseIndicatorPositionX / _width * _mapWidth + _xCorrection + offsetFromBorder / _width * _mapWidth;
-			cameraMovePositionY = mouseIndicatorPositionY / _height * _mapHeight - _zCorrection - offsetFromBorder / _width * _mapWidth;
+			cameraMovePositionY = mouseIndicatorPositionY / _height * _mapHeight + _zCorrection - offsetFromBorder / _width * _mapWidth;
 		} else if(position == Anchor.TopLeft) {
 			mouseIndicatorPositionX = Input.mousePosition.x - _width / 2;
 			mouseIndicatorPositionY = Input.mousePosition.y - absoluteY;
@@ -761,8 +761,8 @@ public class Minimap : MonoBehaviour {
 		}
 		
 		// The indicator is clamped to the image so the view marker never leaves the map. The
-		// limits are negative because they assume a right or top anchor, and the narrow axis is
-		// shifted by half a size.
+		// limits are negative for a right or top anchor, and the narrow axis is shifted by half
+		// a size. Left and bottom anchors use positive limits.
 		if(_width == _height) {
 			_position.x = Mathf.Clamp(cameraIndicatorX, -_width, -offsetFromBorder);
 			_position.y = Mathf.Clamp(cameraIndicatorY, -_height, -offsetFromBorder); 
@@ -772,6 +772,12 @@ public class Minimap : MonoBehaviour {
 		} else {
 			_position.x = Mathf.Clamp(cameraIndicatorX, -_width/2 -_width, -offsetFromBorder-_width/2);
 			_position.y = Mathf.Clamp(cameraIndicatorY, -_height, -offsetFromBorder); 
+		}
+		if(position == Anchor.TopLeft || position == Anchor.BottomLeft) {
+			_position.x = Mathf.Clamp(cameraIndicatorX, offsetFromBorder, _width + offsetFromBorder);
+		}
+		if(position == Anchor.BottomLeft || position == Anchor.BottomRight) {
+			_position.y = Mathf.Clamp(cameraIndicatorY, offsetFromBorder, _height + offsetFromBorder);
 		}
 		_position.z = 0;
 		
