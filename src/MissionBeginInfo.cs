@@ -73,6 +73,11 @@ public class MissionBeginInfo : MonoBehaviour
 			}
 		}
 		
+		if(button != null && _buttonLabel == null)
+		{
+			_buttonLabel = button.GetComponentInChildren<UILabel>();
+		}
+		
 		if(pauseMenu == null)
 		{
 			// Looks for a scene object named PauseMenu and takes the PauseMenu component from it
