@@ -216,7 +216,8 @@ public class ModdedFireTruck : MonoBehaviour
 			{
 				XmlNode doorObject = doorNode.Attributes[ModdedFireTruck.XmlElementObjectName];
 
-				GameObject doorGo = ExtensionMethods.FindByName(go.transform, doorObject.Value).gameObject;
+				var doorTransform = ExtensionMethods.FindByName(go.transform, doorObject.Value);
+				GameObject doorGo = doorTransform != null ? doorTransform.gameObject : null;
 				if (doorGo != null)
 				{
 					// If the door is a personnel door we need to add it into the access doors collection
