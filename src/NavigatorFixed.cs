@@ -423,7 +423,7 @@ using System.Collections.Generic;
 				
 			}
 			
-			if(Distances[g.ConnectionsIDAR[(path[path.Count-1]*8)+AConnect]] < temp){
+			if(Distances[g.ConnectionsIDAR[(path[path.Count-1]*8)+AConnect]] < temp && num2 == 0){
 																	
 				if(path.Count > 0){
 				
@@ -553,9 +553,9 @@ using System.Collections.Generic;
 						SlowToStop = false;
 					}
 			
-            // && binds tighter than ||, so RetreatTarget alone passes this test, yet Target is
-            // dereferenced below and must be set.
-            if(NavigateTarget == true && Target != null || RetreatTarget){
+            // RetreatTarget alone passes this test, but Target is dereferenced below and must be
+            // set.
+            if(Target != null && (NavigateTarget == true || RetreatTarget)){
 			GridPositionFixed CurrentPos = (GridPositionFixed)GetComponent("GridPositionFixed");
 			
 			CurrentWaypoint = CurrentPos.CurrentWaypoint;
