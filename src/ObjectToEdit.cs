@@ -52,8 +52,8 @@ public class ObjectToEdit : MonoBehaviour {
         	return false;	
         }
         
-        // The renderer is checked here even though only the audio source is used for playback.
-        if (_renderer == null)
+        // The audio source is checked here because it is used for playback.
+        if (_audioSource == null)
         {
             return false;
         }
@@ -87,7 +87,7 @@ public class ObjectToEdit : MonoBehaviour {
 		WWW www = new WWW("file://" + pathToAudio);
 		yield return www;
 		
-		// _audioSource is not null-checked; a child AudioSource is required.
+		// SetAudio starts this only when a child AudioSource was found.
 		_audioSource.clip = www.audioClip;
 		_audioSource.Play();
 	}
