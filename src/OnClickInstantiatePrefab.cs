@@ -26,7 +26,7 @@ public class OnClickInstantiatePrefab : MonoBehaviour {
 		// SetParent must have been called; with a null _parent this line throws.
 		insert.transform.parent = _parent.transform;
 		insert.transform.localScale = Vector3.one;
-		insert.transform.localPosition = _parent.transform.position; 
+		insert.transform.localPosition = Vector3.zero; 
 		
 		PersonnelItem pi = transform.GetComponent<PersonnelItem>( );
 		Character c = null ;
