@@ -116,7 +116,9 @@ public class Pager : MonoBehaviour
 		StopAllCoroutines ();
 
 		// Clear the singleton instance.
-		_instance = null;
+		if(_instance == this) {
+			_instance = null;
+		}
 	}
 
 	/// <summary>
@@ -236,13 +238,14 @@ public class Pager : MonoBehaviour
 		
 		// NGUI colour markup: red for alarms. The separator goes inside the colour so the gap
 		// between copies is red too.
+		string lastMessage = "[FF0000]" + message + "[-]";
 		message = "[FF0000]" + message + separator + "[-]"; // Use this to make the message red.
 		
 		for(int i = 0; i < accidentMessageAmount; i++) {
 			
 			// Only the last copy has the separator removed, so the line ends without one.
 			if(i == accidentMessageAmount-1) {
-				message = message.Replace(separator, string.Empty);
+				message = lastMessage;
 			}
 			
 			// Instantiate label that will contain the message.
