@@ -44,7 +44,7 @@ public class PanelToggleTweener : MonoBehaviour
 		
 		Vector2 dest;
 		// Up yields a positive y offset and Right a negative x offset; a 200x100 widget shown Up
-		// hides at (0, 100).
+		// hides (0, 100) away from its shown position.
 		switch(direction)
 		{
 			case ShowDirection.Up:
@@ -64,9 +64,9 @@ public class PanelToggleTweener : MonoBehaviour
 				break;
 		}
 		
-		// The hidden position is an absolute offset from the parent origin, not from the visible
-		// position, keeping the panel's own z.
-		_hidden = new Vector3(dest.x, dest.y, this.transform.localPosition.z);	//we cannot use where it is at the moment as the hidden position because then we dont know the postion from which we're moving
+		// The hidden position is an offset from the visible position,
+		// keeping the panel's own z.
+		_hidden = new Vector3(this.transform.localPosition.x + dest.x, this.transform.localPosition.y + dest.y, this.transform.localPosition.z);	//we cannot use where it is at the moment as the hidden position because then we dont know the postion from which we're moving
 		_visible = this.transform.localPosition;
 		
 		if(hideAtAwake)

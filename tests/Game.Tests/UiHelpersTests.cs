@@ -228,7 +228,7 @@ public class UiHelpersTests : EngineTest
 		toggle.direction = PanelToggleTweener.ShowDirection.Up;
 		toggle = ((GameObject)Object.Instantiate(prefab)).GetComponent<PanelToggleTweener>();
 		Frames(15);
-		Assert.Equal(new Vector3(0f, 100f, 1f), toggle.transform.localPosition);
+		Assert.Equal(new Vector3(5f, 100f, 1f), toggle.transform.localPosition);
 
 		toggle.ShowPanel();
 		Frames(15);
