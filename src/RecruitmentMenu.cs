@@ -353,8 +353,8 @@ public class RecruitmentMenu : ManagementModeMenu
 		});
 		foreach(GameObject item in items) {
 			// Set x and y position for each item.
-			float posX = (index % itemsOnRow) * xPadding;
-			float posY = (index / itemsOnRow) * yPadding;
+			float posX = (index % itemsOnRow) * (itemSize.x + xPadding);
+			float posY = (index / itemsOnRow) * (itemSize.y + yPadding);
 			// Every item gets the same z of -1.
 			float posZ = -1f;
 			Vector3 pos = new Vector3(posX, -posY, posZ);
