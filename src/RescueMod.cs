@@ -83,8 +83,15 @@ public class RescueMod {
 						//If we found a xml file, create mod
 						if (Path.GetExtension(modXml).Equals(".xml") && Path.GetFileNameWithoutExtension(modXml).Equals("Mod"))
 						{
-							var rescueMod = new RescueMod(modDir);
-							AllRescueMods.Add(rescueMod);
+							try
+							{
+								var rescueMod = new RescueMod(modDir);
+								AllRescueMods.Add(rescueMod);
+							}
+							catch (Exception modException)
+							{
+								Debug.LogError(modException.Message);
+							}
 						}
 					}
 				}
