@@ -136,9 +136,9 @@ public class Room : MonoBehaviour
 		foreach(BurningObject burning in this.burningObjects)
 		{
 			burning.CurrentRoom = this;
-			// The air oxygen factor never drops below 0.5 and rises with smoke, reaching 1 when
-			// the room is full of smoke.
-			burning.airOxygenFactor = Mathf.Max(0.5f, this.smokeAmount / this.maximumSmokeAmount);
+			// The air oxygen factor never drops below 0.5 and falls as smoke builds, being 1 when
+			// the room is free of smoke.
+			burning.airOxygenFactor = Mathf.Max(0.5f, 1f - this.smokeAmount / this.maximumSmokeAmount);
 			
 			// Each exchange is one-way and clamped to the gap, so the room only warms from hotter
 			// objects and objects only warm from a hotter room. Neither overshoots.
