@@ -40,7 +40,7 @@ public class RoomIconGrid : MonoBehaviour
             Vector2 newPosition = Vector2.zero;
             // All icons are assumed to share the first icon's width. With 3 icons of width 40 the
             // first centre is -60 + 20 = -40; spacing is not included in this start.
-            newPosition.x = -(allObjectsArray.Length * allObjectsArray[0].Width / 2) + allObjectsArray[0].Width / 2;
+            newPosition.x = allObjectsArray.Length == 0 ? 0 : -(allObjectsArray.Length * allObjectsArray[0].Width / 2) + allObjectsArray[0].Width / 2;
 
             for (int i = 0; i < allObjectsArray.Length; i++)
             {
