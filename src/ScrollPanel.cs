@@ -23,9 +23,9 @@ public class ScrollPanel : MonoBehaviour
 		int dragObjectCount = dragObjects.Length;
 		
 		Vector3 temp = transform.position;
-		// The new Y scales the starting Y, so a start of 0 keeps the panel at 0. For example, 3
-		// items with scale 1, scroll 0.5 and an original Y of 2 give Y = (3+1)*0.5*2 = 4.
-		temp.y = (dragObjectCount + localScaleY) * scrollValue * _originalYPosition;
+		// The new Y is offset from the starting Y. For example, 3
+		// items with scale 1, scroll 0.5 and an original Y of 2 give Y = (3+1)*0.5+2 = 4.
+		temp.y = (dragObjectCount + localScaleY) * scrollValue + _originalYPosition;
 		transform.position = temp;
      }
 
