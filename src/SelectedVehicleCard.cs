@@ -308,9 +308,9 @@ public class SelectedVehicleCard : SelectedUnitCard
 
 		int supportCount = _vehicle.IsSupportUnit ? _vehicle.SupportUnitsIn : _vehicle.CharactersIn.Count;
 		
-		// Slots are rebuilt only when the count changes, which avoids resetting sprites on every
-		// call.
-		if(_currentNumberOfCharacters != supportCount)/// Had to do this, because on every frame I have to setactive false and then true. This ain't the optimal solution, but it works for now.
+		// Slots are rebuilt only when the count or the vehicle's slot count changes, which avoids
+		// resetting sprites on every call.
+		if(_currentNumberOfCharacters != supportCount || _slots == null || _slots.Length != _maxNumberOfCharacters)/// Had to do this, because on every frame I have to setactive false and then true. This ain't the optimal solution, but it works for now.
 		{
 			_currentNumberOfCharacters = supportCount;
 			CreateAndUpdateCharacterSlots();
@@ -321,7 +321,7 @@ public class SelectedVehicleCard : SelectedUnitCard
 		{
 			int supportPatientCount = fireTruck.PatientsInVehicleAmount;
 			
-			if(_currentNumberOfPatients != supportPatientCount)
+			if(_currentNumberOfPatients != supportPatientCount || _patientSlots == null || _patientSlots.Length != _maxNumberOfPatients)
 			{
 				_currentNumberOfPatients = supportPatientCount;
 				CreateAndUpdatePatientSlots();
@@ -337,8 +337,16 @@ public class SelectedVehicleCard : SelectedUnitCard
 	{
 		Vector3 basePosition = slotParent.transform.position;
 
-		// The slot array is sized only on the first build; a later vehicle with a different
-		// CharacterSlots count still reuses it.
+		// The slot array is rebuilt whenever its size differs from the vehicle's CharacterSlots
+		// count.
+		if(_slots != null && _slots.Length != _maxNumberOfCharacters)
+		{
+			foreach (GameObject slot in _slots)
+			{
+				if(slot != null) Destroy(slot);
+			}
+			_slots = null;
+		}
 		if(_slots == null)
 		{
 			_slots =  new GameObject[_maxNumberOfCharacters];
@@ -385,6 +393,14 @@ public class SelectedVehicleCard : SelectedUnitCard
 	{
 		Vector3 basePosition = patientSlotParent.transform.position;
 		
+		if(_patientSlots != null && _patientSlots.Length != _maxNumberOfPatients)
+		{
+			foreach (GameObject slot in _patientSlots)
+			{
+				if(slot != null) Destroy(slot);
+			}
+			_patientSlots = null;
+		}
 		if(_patientSlots == null)
 		{
 			_patientSlots =  new GameObject[_maxNumberOfPatients];
