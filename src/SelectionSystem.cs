@@ -382,14 +382,14 @@ public class SelectionSystem : MonoBehaviour
     {
         unit.UnitClickAmount++;
         // A second click on the same unit selects every unit of the same kind. The ignore check
-        // uses the clicked unit, not u, so ignored units of that kind can be selected here.
+        // uses each candidate u, so ignored units of that kind are skipped here.
         if (unit.UnitClickAmount >= 2)
         {
             ClearSelection();
             _selection.Add(unit);
             foreach (Unit u in Unit.allUnits)
             {
-                if (!CheckIfUnitIsIgnored(unit) && u != unit)
+                if (!CheckIfUnitIsIgnored(u) && u != unit)
                 {
                     if (unit is Fireman && u is Fireman)
                     {
