@@ -81,13 +81,13 @@ public class ShowTooltip : MonoBehaviour
     }
     
     /// <summary>
-    /// Only hides when this control is its own tooltip target. Otherwise the tooltip belongs to
-    /// another object and is left alone.
+    /// Only hides when this control showed the tooltip. Otherwise the tooltip belongs to
+    /// another control and is left alone.
     /// </summary>
     private void OnDisable()
     {
         // When removing this control, hide tooltip 
-        if (_tooltipTarget == gameObject)
+        if (_showTooltip)
         {
             HideTooltip();
         }
@@ -122,7 +122,7 @@ public class ShowTooltip : MonoBehaviour
         }
         
         // Show tooltip after a small delay so it dont flicker all the time when we pass buttons
-        if ((DateTime.Now - _timeWhenMouseEnters).Milliseconds >= 500 && _isTooltipSet)
+        if ((DateTime.Now - _timeWhenMouseEnters).TotalMilliseconds >= 500 && _isTooltipSet)
         {
             TooltipManager.Instance.CreateTooltip(_tooltipTarget, _text, _maxWidth, _extraMargin, _offset, _followMouse);
             TooltipManager.Instance.ShowTooltip();
