@@ -124,6 +124,8 @@ public class SirenAudioPlayer : MonoBehaviour
         {
             // Each switch-on rerolls the sound, so the siren can change between presses.
             _sirenSource = GetRandomSource();
+            _sirenSource.mute = !PlayerData.SFXEnabled;
+            _sirenSource.volume = PlayerData.SFXVolume;
             _sirenSource.Play();
         }
     }
