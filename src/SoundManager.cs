@@ -178,7 +178,7 @@ public class SoundManager : MonoBehaviour
         _musicPrefabVolume = musicSource.volume;
         _musicSource.loop = true;
         _musicSource.clip = musicSource.clip;
-        _musicSource.volume = _musicPrefabVolume * PlayerData.MusicVolume;
+        _musicSource.volume = _musicPrefabVolume * _musicVolume;
         _musicSource.Play();
     }
     public void StopMusic()
@@ -318,6 +318,7 @@ public class SoundManager : MonoBehaviour
     {
         _musicVolume = _musicEnabled ? PlayerData.MusicVolume : 0.0f;
         _musicSource.volume = _musicPrefabVolume * _musicVolume;
+        _musicSource.mute = false;
     }
 
     void UpdateSFXVolume()
@@ -401,6 +402,8 @@ public class SoundManager : MonoBehaviour
     private void PlayVoiceNow(VoiceEvent voice, ref float length)
     {
         AudioSource voiceSource = GetVoiceAudioSource(voice);
+        if (voiceSource == null || voiceSource.clip == null)
+            return;
         float volume = voiceSource.volume * _sfxVolume;
         length = voiceSource.clip.length;
         _voiceSource.PlayOneShot(voiceSource.clip, volume);
