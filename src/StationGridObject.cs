@@ -289,7 +289,7 @@ public class StationGridObject : MonoBehaviour
         {
             // Reports the grid cell of the footprint origin, or -1 when the object is not on the
             // grid.
-            if (_occupiedNodes != null && _occupiedNodes.GetLength(0) > 0 && _occupiedNodes.GetLength(1) > 0)
+            if (_occupiedNodes != null && _occupiedNodes.GetLength(0) > 0 && _occupiedNodes.GetLength(1) > 0 && _occupiedNodes[0, 0] != null)
                 return _occupiedNodes[0, 0].x;
             return -1;
         }
@@ -299,7 +299,7 @@ public class StationGridObject : MonoBehaviour
     {
         get
         {
-            if (_occupiedNodes != null && _occupiedNodes.GetLength(0) > 0 && _occupiedNodes.GetLength(1) > 0)
+            if (_occupiedNodes != null && _occupiedNodes.GetLength(0) > 0 && _occupiedNodes.GetLength(1) > 0 && _occupiedNodes[0, 0] != null)
                 return _occupiedNodes[0, 0].z;
             return -1;
         }
