@@ -1,12 +1,13 @@
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 
 [System.Serializable]
 public class StationProp
 {
     /// <summary>
-    /// The counter starts again at 0 in each session, so ids are only unique among props made in
-    /// that run.
+    /// The counter starts at 0 in each session and is raised past the ids of props loaded from
+    /// saved data.
     /// </summary>
     private static int _propIdCounter = 0;
     public bool IsBeingMoved { get; set; }
@@ -18,8 +19,8 @@ public class StationProp
     public StationProp(Prop prop, Vector3 position, StationGridObject.Direction direction, StationRoom room, StationGridObject sgo)
     {
         Dictionary<string, string> stats = new Dictionary<string, string>();
-        // Values are stored with culture-dependent ToString and read back with float.Parse, so the
-        // save format depends on the current culture.
+        // Values are stored with culture-dependent ToString; GetPosition reads them with the
+        // invariant culture first and falls back to the current culture.
         stats.Add("x", position.x.ToString());
         stats.Add("y", position.y.ToString());
         stats.Add("z", position.z.ToString());
@@ -52,6 +53,10 @@ public class StationProp
         // With null data, _data stays null and every accessor that reads it throws.
         if (data != null)
             _data = data;
+        int loadedId;
+        if (data != null && data.StatDictionary.ContainsKey("id")
+            && int.TryParse(data.StatDictionary["id"], out loadedId) && loadedId > _propIdCounter)
+            _propIdCounter = loadedId;
     }
 
     public string Name
@@ -103,10 +108,18 @@ public class StationProp
 
     public Vector3 GetPosition()
     {
-        float x = float.Parse(_data.StatDictionary["x"]);
-        float y = float.Parse(_data.StatDictionary["y"]);
-        float z = float.Parse(_data.StatDictionary["z"]);
+        float x = ParseStoredFloat(_data.StatDictionary["x"]);
+        float y = ParseStoredFloat(_data.StatDictionary["y"]);
+        float z = ParseStoredFloat(_data.StatDictionary["z"]);
         return new Vector3(x, y, z);
+    }
+
+    private static float ParseStoredFloat(string value)
+    {
+        float result;
+        if (float.TryParse(value, NumberStyles.Float, CultureInfo.InvariantCulture, out result))
+            return result;
+        return float.Parse(value);
     }
 
     public StationRoom Room
