@@ -23,6 +23,7 @@ public class SubContainerLocation {
   /// Change the state of doors connected to this containerLocation.
   /// </summary>
   public void HandleDoorTweens(Action action) {
+    DoorState startState = _state;
     foreach (GameObject door in doors) {
       ContainerDoor doorScript = door.GetComponent<ContainerDoor>();
       if (doorScript == null) { continue; } //If the door has no door script, continue.
@@ -32,10 +33,10 @@ public class SubContainerLocation {
         doorScript.OpenDoor();
         continue; //OpenDoor is not relevant to the below actions.
       }
-      if (action == Action.Attach && _state == DoorState.Free) {
+      if (action == Action.Attach && startState == DoorState.Free) {
         doorScript.Attach();
-        // The state is set inside the loop, so with several doors only the first door with a
-        // script is attached, and the doors after it then match no branch.
+        // The state is set inside the loop, but the check uses the state from before the loop,
+        // so every door with a script is attached.
         _state = DoorState.Attached;
       }
       else if (action == Action.Detach) {
