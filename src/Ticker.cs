@@ -182,6 +182,7 @@ public class Ticker : MonoBehaviour
 		if (_tickCount >= _ticksUntilNextMission)
 		{
 			MissionLauncher.Instance.NextMission();
+			_tickCount = 0;
 			_paused = true;
 			return true;
 		}
