@@ -5,7 +5,7 @@ using UnityEngine;
 public class TooltipManager : MonoBehaviour
 {
     /// <summary>
-    /// Singleton set in Awake. Instance is null again whenever this component is disabled.
+    /// Singleton set in Awake. Instance is null again whenever the manager it holds is disabled.
     /// </summary>
     private static TooltipManager _instance;
     public GameObject tooltipPrefab;
@@ -51,7 +51,10 @@ public class TooltipManager : MonoBehaviour
 
     private void OnDisable()
     {
-        _instance = null;
+        if (_instance == this)
+        {
+            _instance = null;
+        }
     }
 
     /// <summary>
@@ -167,6 +170,7 @@ public class TooltipManager : MonoBehaviour
 	/// </summary>
 	public void DestroyCurrentTooltipManager()
 	{
+		_instance = null;
 		Destroy(gameObject);
 	}
 }
