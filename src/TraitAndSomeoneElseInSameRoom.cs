@@ -21,9 +21,8 @@ public class TraitAndSomeoneElseInSameRoom : CharacterCondition
                 foreach (Character character in charactersInRoom)
                 {
                     if (character == c ) continue;
-                    // With "any" this asks for a room literally named "any", so that case only
-                    // matches a room by that name.
-                    if (character.CurrentRoom == room )
+                    // Another occupant of the same room as c, which also covers the "any" case.
+                    if (character.CurrentRoom == c.CurrentRoom )
                     {
                         myEvent.SetAssociatedCharacters(c, character);
                         return true;
