@@ -19,8 +19,8 @@ public class TraitsInSameRoom : CharacterCondition
                     Character[] charactersInRoom = AssetController.Instance.GetCharactersInRoom(c.CurrentRoom);
                     foreach(Character character in charactersInRoom){
                         if(character == c) continue;
-                        // With only one trait given, trait2 is empty and the check never passes.
-                        if(!string.IsNullOrEmpty(trait2) && character.HasTraitNamed(trait2)){
+                        // With only one trait given, trait2 is empty and both characters need trait1.
+                        if(character.HasTraitNamed(string.IsNullOrEmpty(trait2) ? trait1 : trait2)){
                             myEvent.SetAssociatedCharacters(c,character);
                             return true;
                         }
