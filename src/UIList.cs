@@ -121,13 +121,23 @@ public class UIList : MonoBehaviour
 		if (removeAll)
 		{
 			// Removes every item that shares the given item's name, not only that instance.
+			foreach (var match in _items.FindAll((UIListItem i) => i.Name == item.Name))
+			{
+				if (_selected == match) _selected = null;
+				Destroy(match.gameObject);
+			}
 			int removeCount = _items.RemoveAll((UIListItem i) => i.Name == item.Name);
 			removed = removeCount > 0;
 		}
 		else
 		{
-			// Removal only drops the item from the list; its GameObject stays in the scene.
+			// Removal drops the item from the list and destroys its GameObject.
 			removed = _items.Remove(item);
+			if (removed)
+			{
+				if (_selected == item) _selected = null;
+				Destroy(item.gameObject);
+			}
 		}
 		_itemParent.repositionNow = true;
 		return removed;
@@ -165,7 +175,10 @@ public class UIList : MonoBehaviour
 			return false;
 		}
 		
+		var removedItem = _items[index];
 		_items.RemoveAt(index);
+		if (_selected == removedItem) _selected = null;
+		Destroy(removedItem.gameObject);
 		_itemParent.repositionNow = true;
 		return true;
 	}
@@ -175,7 +188,12 @@ public class UIList : MonoBehaviour
 	/// </summary>
 	public void ClearList()
 	{
-		// Clearing forgets the items but leaves their GameObjects under the grid.
+		// Clearing forgets the items and destroys their GameObjects.
+		foreach (var item in _items)
+		{
+			Destroy(item.gameObject);
+		}
+		_selected = null;
 		_items.Clear();
 		_itemParent.repositionNow = true;
 	}
