@@ -37,7 +37,9 @@ public abstract class UnitTask {
             if (xn.IsTargetedBy == null) {
                 xn.IsTargetedBy = _fireman;
             } else {
-                _fireman.CurrentTask = null;
+                if (_fireman != null) {
+                    _fireman.CurrentTask = null;
+                }
                 xn = null;
             }
         }
