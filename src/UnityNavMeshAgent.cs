@@ -67,13 +67,13 @@ public class UnityNavMeshAgent : MonoBehaviour, IMovementAgent
             // the closest walkable point within 10 units and the path recalculated.
             if (_path == null || _path.Length < 2)
             {
-                _targetPoint = UnityNavMeshSystem.Instance.GetClosestWalkablePosition(_targetPoint.Value, -1, 10);
+                var snappedPoint = UnityNavMeshSystem.Instance.GetClosestWalkablePosition(_targetPoint.Value, -1, 10);
 
-                if (_targetPoint != null)
+                if (snappedPoint != null)
                 {
-                    this.Destination = _targetPoint.Value;
+                    this.Destination = snappedPoint.Value;
                 }
-                else
+                if (snappedPoint == null || (_targetPoint != null && (_path == null || _path.Length < 2)))
                 {
                     ActionLog.Instance.ShowAction(Language.Get("ACTIONMESSAGE_AM_NO_PATH_FOUND_01", "ActionLog"), ActionLog.Type.Error);
                     Debug.LogWarning("No path was found!");
