@@ -85,9 +85,10 @@ public class UnityNavMeshAgent2 : MovementAgentBase
         {
             if (_path == null || _path.Length < 2)
             {
+                Vector3 requestedPoint = _targetPoint.Value;
                 _targetPoint = UnityNavMeshSystem.Instance.GetClosestWalkablePosition(_targetPoint.Value, -1, 10);
 
-                if (_targetPoint.HasValue)
+                if (_targetPoint.HasValue && _targetPoint.Value != requestedPoint)
                 {
                     this.Destination = _targetPoint.Value;
                 }
@@ -270,7 +271,7 @@ public class UnityNavMeshAgent2 : MovementAgentBase
             }
             else
             {
-                cSpeed += accLossReduction - (accLossReduction * multi);
+                cSpeed -= accLossReduction - (accLossReduction * multi);
             }
 
             // Sharp turns ramp the turn rate up by 0.025 per step to maxAngle; near-straight
