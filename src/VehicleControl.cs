@@ -65,7 +65,10 @@ public class VehicleControl : MonoBehaviour
     {
         TurnWheels();
         SpinWheels();
+    }
 
+    void Update()
+    {
         HandleLights();
     }
 
