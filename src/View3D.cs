@@ -84,7 +84,10 @@ public class View3D : MonoBehaviour {
 		
 		if(orbitEnabled) {
 			if(_orbitTarget != null) {
-				_orbit = view3Dcamera.AddComponent<RotateOrbit>();
+				_orbit = view3Dcamera.GetComponent<RotateOrbit>();
+				if(_orbit == null) {
+					_orbit = view3Dcamera.AddComponent<RotateOrbit>();
+				}
 				_orbit.target = _orbitTarget.transform;
 				_orbit.rotationSpeed = orbitRotationSpeed;
 			} else {
