@@ -562,6 +562,34 @@ public class MissionTests : EngineTest
 		}
 	}
 
+	/// An accident that ran out of time and is finished afterwards still counts as one failure.
+	[Fact]
+	public void FreePlayCountsAFailedAccidentThatIsFinishedLate()
+	{
+		int ended = -1;
+		System.Action<int> onEnded = delegate(int points) { ended = points; };
+		FreePlayController.FreePlayEnded += onEnded;
+		try
+		{
+			NewCampaign(0);
+			FreePlayScene scene = new FreePlayScene();
+			Click(Child(null, "StartFreePlay").AddComponent<OnClickStartFreePlay>().gameObject);
+			scene.FailFourAccidents(0);
+			PlayerLoop.Run(10, 1f);
+			Accident late = Accident.AllAccidents.Find(a => a.IsRunning);
+			late.MissionData.Patients[0].IsRescued = true;
+			PlayerLoop.Run(2, 1f);
+			Assert.False(late.IsRunning);
+
+			PlayerLoop.Run(240 * 3, 1f);
+			Assert.Equal(0, ended);
+		}
+		finally
+		{
+			FreePlayController.FreePlayEnded -= onEnded;
+		}
+	}
+
 	// ---- 5. high scores ----
 
 	[Fact]
