@@ -590,6 +590,35 @@ public class MissionTests : EngineTest
 		}
 	}
 
+	/// An accident that failed, was finished late and comes round again can fail again.
+	[Fact]
+	public void FreePlayAccidentThatFailedFailsAgainOnItsNextRun()
+	{
+		int failures = 0;
+		System.Action<Accident> onFailed = delegate(Accident a) { failures++; };
+		Accident.MissionFailed += onFailed;
+		try
+		{
+			NewCampaign(0);
+			FreePlayScene scene = new FreePlayScene();
+			Accident fire = scene.AddAccident("Fire", 100, 10, false);
+			Child(fire.gameObject, "Patient").AddComponent<PrefabChanger>().gameObject.AddComponent<Patient>();
+			Click(Child(null, "StartFreePlay").AddComponent<OnClickStartFreePlay>().gameObject);
+			PlayerLoop.Run(20, 1f);
+			fire.MissionData.Patients[0].IsRescued = true;
+			PlayerLoop.Run(2, 1f);
+			Assert.False(fire.IsRunning);
+
+			PlayerLoop.Run(240, 1f);
+			Assert.True(fire.IsRunning);
+			Assert.Equal(2, failures);
+		}
+		finally
+		{
+			Accident.MissionFailed -= onFailed;
+		}
+	}
+
 	// ---- 5. high scores ----
 
 	[Fact]
