@@ -1001,6 +1001,21 @@ public class ManagementTests : EngineTest
 		Assert.Equal(rank == 2, StationRoom.GetRoomByName("Gym").IsRoomAvailable);
 	}
 
+	// A rank whose award finds no unhired rookie of its profession is still given, and the station
+	// is set up with its crew.
+	[Fact]
+	public void RankRisesWhenNoRookieIsLeftForItsAward()
+	{
+		AssetController.Instance.CurrentPlayerData.IncreaseExperienceLevel();
+		for (int i = 0; i < 3; i++)
+			AssetController.Instance.CurrentPlayerData.SetMissionCompleted("mission" + i, PlayerData.MissionType.Medical);
+		PromotionPrefab();
+		Station("CHAR016", "CHAR040", "CHAR026");
+
+		Assert.Equal(2, AssetController.Instance.CurrentPlayerData.ExperienceLevel);
+		Assert.NotNull(_manager.GetFiremanObjectByCharacter(AssetController.Instance.GetCharacterById("CHAR040")));
+	}
+
 	[Fact]
 	public void CheatKeysWorkOnlyWhereConfigEnablesThem()
 	{
