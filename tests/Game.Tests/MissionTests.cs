@@ -739,6 +739,19 @@ public class MissionTests : EngineTest
 		Assert.Null(spawned.FiremenInside[1]);
 	}
 
+	/// A truck prefab without a box collider is spawned at the entry all the same.
+	[Fact]
+	public void DispatchedTruckWithoutABoxColliderStillAppearsAtTheEntry()
+	{
+		DispatchData.Instance.Vehicles.Add(CrewedEngine(new Texture2D(4, 4)));
+		Object.DestroyImmediate(((GameObject)Resources.Load("ActionMode/Vehicles/DE/VEH001")).GetComponent<BoxCollider>());
+		new MissionScene("highway01_01");
+		EntryAndDriveTo();
+		Frames(3);
+
+		Assert.Single(Object.FindObjectsOfType<FireTruck>());
+	}
+
 	/// The action-mode control buttons (floors, support units, pause) as ControlButtons finds them.
 	static ControlButtons ControlButtonsObject()
 	{
