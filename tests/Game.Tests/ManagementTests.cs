@@ -733,6 +733,29 @@ public class ManagementTests : EngineTest
 		Assert.Contains(CultureFormat.GetNumberFormat(allowance - 1600f), balance.text);
 	}
 
+	// After a mission alarm the ticker, once resumed, runs on until the next mission is due.
+	[Fact]
+	public void TickerResumedAfterAMissionAlarmRunsOn()
+	{
+		AssetController.Instance.CurrentPlayerData.IncreaseExperienceLevel();
+		Station();
+		GameObject note = PlayerLoop.CreatePrefab("GUI/Announcement", "Announcement");
+		note.AddComponent<UIImageButton>();
+		foreach (string name in new string[] { "Header", "Line", "Date" })
+			Ui<UILabel>(note, name);
+		Ui<UISprite>(note, "Background");
+		Ui<UISprite>(note, "EventIcon");
+		Child(note, "Extra");
+		Ticker.Instance.TogglePause();
+		PlayerLoop.Run(40, 1f);
+		Assert.True(Ticker.Instance.Paused);
+		Assert.True(AssetController.Instance.CurrentPlayerData.IsMissionOn);
+
+		Ticker.Instance.TogglePause();
+		PlayerLoop.Run(10, 1f);
+		Assert.False(Ticker.Instance.Paused);
+	}
+
 	// ---- 6. staff in the station ----
 
 	[Fact]
