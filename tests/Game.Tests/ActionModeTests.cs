@@ -447,6 +447,19 @@ public class ActionModeTests : EngineTest
 	}
 
 	[Fact]
+	public void FireIgnitesANeighbourThatItsHeatWarmsAboveIgnition()
+	{
+		Map();
+		new GameObject("Environment").AddComponent<Environment>();
+		Burnable("Sofa", new Vector3(0f, 0f, 0f), 800f);
+		// 5.2 m off, the sofa's heat alone holds the table near 256 degrees, above its ignition at 225.
+		BurningObject neighbour = Burnable("Table", new Vector3(5.2f, 0f, 0f), 20f);
+
+		Frames(2500);
+		Assert.True(neighbour.IsBurning());
+	}
+
+	[Fact]
 	public void FiremanPicksUpAnExtinguisherAndWetsTheFireUntilItIsOut()
 	{
 		Map();
