@@ -732,6 +732,22 @@ public class ActionModeTests : EngineTest
 	}
 
 	[Fact]
+	public void FireInARoomWithoutSmokeBurnsAsFastAsInTheOpen()
+	{
+		Map();
+		new GameObject("Environment").AddComponent<Environment>();
+		BurningObject inside = Burnable("Shelf", new Vector3(5f, 0f, 0f), 300f);
+		BurningObject outside = Burnable("Bench", new Vector3(-40f, 0f, 0f), 300f);
+		GameObject room = Child(new GameObject("1"), "Kitchen");
+		room.transform.position = new Vector3(5f, 0f, 0f);
+		room.AddComponent<BoxCollider>().size = new Vector3(12f, 4f, 6f);
+		room.AddComponent<Room>();
+
+		Frames(250);
+		Assert.True(inside.temperature > outside.temperature - 10f);
+	}
+
+	[Fact]
 	public void FiremanIsPulledBackWhenTheSupplyHoseRunsOut()
 	{
 		Map();
