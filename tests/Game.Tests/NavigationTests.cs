@@ -180,4 +180,35 @@ public class NavigationTests : EngineTest, System.IDisposable
 		Assert.Contains(track, p => Mathf.Abs(p.x) < 0.5f);
 		Assert.All(track.Where(p => Mathf.Abs(p.x) < 0.5f), p => Assert.True(p.z > 4.5f, "through the wall at " + p));
 	}
+
+	// The grid's first row (its +z edge) has no row above it to look at for a free cell.
+	[Fact]
+	public void GridPositionOnABlockedCellOfTheFirstRowFindsItsWaypointOnceMovedOff()
+	{
+		GameObject ground = new GameObject("Ground");
+		ground.AddComponent<BoxCollider>();
+		ground.transform.position = new Vector3(0f, -0.5f, 0f);
+		ground.transform.localScale = new Vector3(30f, 1f, 30f);
+		GameObject gridMap = new GameObject("GridMap");
+		gridMap.transform.position = new Vector3(0f, 5f, 0f);
+		Grid grid = gridMap.AddComponent<Grid>();
+		GameObject wall = new GameObject("Wall");
+		wall.AddComponent<BoxCollider>();
+		wall.layer = grid.NotWalkableCollisionLayer;
+		wall.transform.position = new Vector3(0f, 1f, 8.5f);
+		wall.transform.localScale = new Vector3(8f, 2f, 5f);
+		grid.GridSize = 20;
+		grid.Layers = 1;
+		grid.CreatGridAtStart = true;
+		Frames(1);
+
+		GridPositionFixed position = new GameObject("Target").AddComponent<GridPositionFixed>();
+		position.Grid = gridMap.transform;
+		position.transform.position = new Vector3(0.2f, 0.5f, 9.8f);
+		Frames(2);
+		position.transform.position = new Vector3(-7f, 0.5f, 0f);
+		Frames(2);
+
+		Assert.True(Mathf.Abs(position.CurrentWaypointVec.x + 7f) <= 1.5f && Mathf.Abs(position.CurrentWaypointVec.z) <= 1.5f, position.CurrentWaypointVec.ToString());
+	}
 }
