@@ -138,6 +138,40 @@ public class NavigationTests : EngineTest, System.IDisposable
 		Assert.True(Vector3.Distance(unit.transform.position, new Vector3(0f, 0f, -3f)) <= 0.3f, unit.transform.position.ToString());
 	}
 
+	// A nav mesh agent (a truck's among them) plans with the system the game is set to: here A*,
+	// which finds no way past the wall.
+	[Theory]
+	[InlineData(typeof(UnityNavMeshAgent))]
+	[InlineData(typeof(UnityNavMeshAgent2))]
+	public void NavMeshAgentWithNoPathToItsTargetSaysSoOnceAndStops(System.Type type)
+	{
+		MakeAstarScene(5);
+		GameObject sounds = new GameObject("_SoundManager");
+		sounds.SetActive(false);
+		SoundManager.NamedSound error = new SoundManager.NamedSound();
+		error.name = "actionlogError";
+		error.clipGo = new GameObject("Error");
+		error.clipGo.AddComponent<AudioSource>();
+		sounds.AddComponent<SoundManager>().uiSounds = new SoundManager.NamedSound[] { error };
+		sounds.SetActive(true);
+		ActionLog log = new GameObject("ActionLog").AddComponent<ActionLog>();
+		log.logPanel = new GameObject("Panel").AddComponent<UIPanel>();
+		log.labelPrefab = PlayerLoop.CreatePrefab("Tests/Label", "Label").AddComponent<UILabel>();
+		GameObject truck = new GameObject("Truck");
+		truck.transform.position = new Vector3(-3.5f, 0f, -3.5f);
+		IMovementAgent agent = (IMovementAgent)truck.AddComponent(type);
+		agent.Init();
+		int changes = 0;
+		agent.DestinationChanged += delegate { changes++; };
+		Frames(1);
+
+		agent.Destination = new Vector3(3.5f, 0f, -3.5f);
+		Frames(50);
+
+		Assert.True(changes <= 2, changes + " destination changes");
+		Assert.Single(log.logPanel.GetComponentsInChildren<UILabel>());
+	}
+
 	// No NavigationSystemType hands out the DynNav agent: the game finds it as its IMovementAgent.
 	// The grid is built before the agent comes, as a scene holds it; the wall stands on the grid's
 	// not-walkable layer.
