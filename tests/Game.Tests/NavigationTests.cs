@@ -172,6 +172,24 @@ public class NavigationTests : EngineTest, System.IDisposable
 		Assert.Single(log.logPanel.GetComponentsInChildren<UILabel>());
 	}
 
+	// A truck's agent drives the body itself, at most Speed / 45.7 units a physics step.
+	[Fact]
+	public void TruckOnALongStraightRoadKeepsToItsTopSpeed()
+	{
+		GameObject truck = new GameObject("Truck");
+		UnityNavMeshAgent2 agent = truck.AddComponent<UnityNavMeshAgent2>();
+		agent.Speed = 16f;
+		agent.Init();
+		Frames(1);
+		agent.Destination = new Vector3(0f, 0f, 400f);
+		Frames(600);
+
+		float z = truck.transform.position.z;
+		Frames(1);
+
+		Assert.True(truck.transform.position.z - z <= 1.1f * 16f / 45.7f, "drove " + (truck.transform.position.z - z) + " in a step");
+	}
+
 	// No NavigationSystemType hands out the DynNav agent: the game finds it as its IMovementAgent.
 	// The grid is built before the agent comes, as a scene holds it; the wall stands on the grid's
 	// not-walkable layer.
