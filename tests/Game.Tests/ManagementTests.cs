@@ -791,6 +791,26 @@ public class ManagementTests : EngineTest
 		Assert.True(used);
 	}
 
+	// Max is in the recruitment pool, so no fireman of his stands in the station.
+	[Fact]
+	public void SelectingACharacterWithNoFiremanInTheStationLeavesTheCameraOnItsTarget()
+	{
+		AssetController.Instance.CurrentPlayerData.IncreaseExperienceLevel();
+		Station("CHAR016");
+		GameObject bounds = new GameObject("CameraBounds");
+		bounds.AddComponent<BoxCollider>().size = new Vector3(100f, 10f, 100f);
+		Camera.main.gameObject.AddComponent<maxCamera>().cameraBoundCollider = bounds.GetComponent<BoxCollider>();
+		Camera.main.gameObject.AddComponent<MMCamera>();
+		FiremanOnStation fireman = _manager.GetFiremanObjectByCharacter(AssetController.Instance.GetCharacterById("CHAR016"));
+		Frames(1);
+		ClickAt(fireman.transform.position);
+
+		MMCommandSystem.Instance.SelectedCharacter = AssetController.Instance.GetCharacterById("CHAR015");
+
+		Assert.False(fireman.Selected);
+		Assert.Same(fireman.transform.Find("CameraAnchor"), maxCamera.Instance.target);
+	}
+
 	// ---- 7. scripted events ----
 
 	// An instruction as the event editor makes it: created from its parameters, tied to its event.
