@@ -144,6 +144,10 @@ public class ArticleView : MonoBehaviour
     private void SetupPage()
     {        
         Page page = _article.GetPage(_currentPage);
+        if (page == null)
+        {
+            return;
+        }
         Transform pageTop = _scrollView.FindByName("PageTop");        
 
         if (pageTop == null)
