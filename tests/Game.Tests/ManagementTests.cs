@@ -998,6 +998,17 @@ public class ManagementTests : EngineTest
 		Assert.Null(Object.FindObjectOfType<ArticleView>());
 	}
 
+	// An article whose sheet gives no page count has no pages: its headline still shows.
+	[Fact]
+	public void AnArticleWithoutPagesShowsItsHeadline()
+	{
+		Station();
+		MagazineManager magazine = Library();
+		ArticleDisplay display = magazine.transform.parent.GetComponentInChildren<ArticleDisplay>();
+		display.SetupArticle(new Article("ARTICLE009", "Magazine"), MagazineManager.MagazineType.Magazine);
+		Assert.Equal("ARTICLE009_NAME", display.transform.Find("HeadlineLabel").GetComponent<UILabel>().text);
+	}
+
 	// ---- rules the jobs rest on ----
 
 	static string LastLogLine()
