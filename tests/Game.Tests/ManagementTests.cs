@@ -419,6 +419,22 @@ public class ManagementTests : EngineTest
 		Assert.False(StationGrid.Instance.GetNearest(new Vector3(-1.5f, 0f, 0.5f)).IsFree());
 	}
 
+	// A prop for a room type the station has none of: it is selected with no room icon shown.
+	[Fact]
+	public void PropForNoRoomOfTheStationIsSelectedWithNoRoomIcons()
+	{
+		AssetController.Instance.CurrentPlayerData.IncreaseExperienceLevel();
+		Station();
+		StationRoom.GetRoomByName("Canteen").CurrentArea = StationRoom.Area.Office;
+		PropShop shop = Shop(StationRoom.Area.Canteen);
+		Frames(1);
+		Click(shop._propTables[0].ItemList[0].GetComponent<PropTableItem>().plusButton);
+
+		Assert.Equal("Coffee machine", shop.SelectedProp.Name);
+		Assert.All(shop.gridObject.GetComponentsInChildren<RoomIconArea>(true), icon => Assert.False(icon.gameObject.activeSelf));
+		Assert.False(shop.gridObject.transform.Find("All").gameObject.activeSelf);
+	}
+
 	// Funds that ran short after the purchase: the release is refused and nothing is placed or paid.
 	[Fact]
 	public void PropThatCanNoLongerBePaidIsNotPlaced()
