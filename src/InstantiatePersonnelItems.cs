@@ -62,6 +62,7 @@ public class InstantiatePersonnelItems : MonoBehaviour {
 		// lists.
 		GameObject[] agentObjects = GameObject.FindGameObjectsWithTag("personnelItem");
 		foreach(GameObject obj in agentObjects) { 
+			obj.transform.parent = null;
 			Destroy(obj);
 		}
 	}
