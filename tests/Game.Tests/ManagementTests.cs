@@ -634,6 +634,26 @@ public class ManagementTests : EngineTest
 		Assert.Single(AssetController.Instance.PlayersVehicles);
 	}
 
+	[Fact]
+	public void AVehicleCardSwitchedToAVehicleWithMoreSeatsShowsASlotForEachSeat()
+	{
+		GameObject slot = PlayerLoop.CreatePrefab("Tests/Slot", "Slot");
+		slot.AddComponent<UISprite>().atlas = _gui.atlases[0];
+		GameObject truck = new GameObject("Truck");
+		truck.SetActive(false);
+		GameObject go = new GameObject("VehicleCard");
+		go.SetActive(false);
+		SelectedVehicleCard card = go.AddComponent<SelectedVehicleCard>();
+		card.showVehicleNumber = false;
+		card.freeSlotPrefab = card.occupiedSlotPrefab = slot;
+		card.slotParent = Child(go, "Slots");
+		card.fireTruck = truck.AddComponent<FireTruck>();
+		card.CurrentVehicle = new Vehicle(AssetController.Instance.AllVechicles[2], true, null);
+		card.CurrentVehicle = new Vehicle(AssetController.Instance.AllVechicles[0], true, null);
+		Frames(1);
+		Assert.Equal(6, card.slotParent.transform.childCount);
+	}
+
 	// Seats are crewed from the pool of the vehicle's profession: an ambulance offers paramedics only.
 	[Fact]
 	public void AmbulanceSeatsAreCrewedFromTheParamedicsOnly()
