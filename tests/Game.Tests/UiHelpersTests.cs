@@ -66,6 +66,16 @@ public class UiHelpersTests : EngineTest
 		Assert.Null(Object.FindObjectOfType<FloatingText>());
 	}
 
+	[Fact]
+	public void ASecondTooltipManagerRemovesItselfAndTheFirstStillShowsTooltips()
+	{
+		TooltipManagerWithPrefab();
+		Object.Instantiate(TooltipManager.Instance.gameObject);
+		TooltipData(null, "Salary");
+		Hover();
+		Assert.Equal("Salary", Object.FindObjectOfType<FloatingText>().Text);
+	}
+
 	[Theory]
 	[InlineData("N/A")]
 	[InlineData("")]
