@@ -619,6 +619,18 @@ public class MissionTests : EngineTest
 		}
 	}
 
+	[Fact]
+	public void ASecondPagerRemovesItselfAndTheFirstStillShowsTheMissionEndedLine()
+	{
+		NewCampaign(0);
+		FreePlayScene scene = new FreePlayScene();
+		Object.Instantiate(scene.Pager.gameObject);
+		scene.AddAccident("Crash", 300, 0, false);
+		Click(Child(null, "StartFreePlay").AddComponent<OnClickStartFreePlay>().gameObject);
+		PlayerLoop.Run(3, 1f);
+		Assert.Contains("[33CC00]BEEPER_SUCCESS_BANTER_01[-]", scene.PagerLines());
+	}
+
 	// ---- 5. high scores ----
 
 	[Fact]
