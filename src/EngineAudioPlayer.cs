@@ -68,6 +68,7 @@ public class EngineAudioPlayer : MonoBehaviour
         // and volume changing.
         _engineSource.loop = true;
         _engineSource.audio.mute = ! PlayerData.SFXEnabled;
+        _engineSource.volume = PlayerData.SFXVolume;
         _engineSource.Play();
     }
 
