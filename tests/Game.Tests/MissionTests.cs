@@ -269,6 +269,23 @@ public class MissionTests : EngineTest
 	}
 
 	[Fact]
+	public void BackFromDispatchTheManagementCameraShowsAgain()
+	{
+		NewCampaign(0);
+		DispatchScene scene = new DispatchScene();
+		scene.State.CurrentState = ManagementModeState.State.DispatchMode;
+		Frames(1);
+		scene.State.CurrentState = ManagementModeState.State.ManagementMode;
+		Frames(1);
+		Assert.True(scene.State.managementModeCamera.gameObject.activeSelf && scene.State.managementModeCamera.enabled);
+		Assert.NotNull(Camera.main);
+
+		scene.State.CurrentState = ManagementModeState.State.DispatchMode;
+		Frames(1);
+		Assert.NotNull(TooltipManager.Instance);
+	}
+
+	[Fact]
 	public void DispatchIsRefusedUntilTheMissionsUnitsGoThenLoadsTheLevel()
 	{
 		NewCampaign(0);
