@@ -377,6 +377,17 @@ public class UiHelpersTests : EngineTest
 	}
 
 	[Fact]
+	public void AVoiceWithoutItsPrefabIsSkippedAndTheNextVoicePlays()
+	{
+		SoundManagerPrefab();
+		SoundPrefab("Sounds/Voices/DE_waterlow01");
+		SoundManager.Instance.PlayVoice(SoundManager.VoiceEvent.Negative);
+		SoundManager.Instance.PlayVoice(SoundManager.VoiceEvent.WaterTankLow);
+		Frames(3);
+		Assert.True(SoundManager.Instance.transform.Find("VoiceSource").audio.isPlaying);
+	}
+
+	[Fact]
 	public void EachClickOnCallFiretruckSpawnsOneTruck()
 	{
 		GameObject truck = PlayerLoop.CreatePrefab("Tests/Truck", "Truck");
