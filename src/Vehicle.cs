@@ -198,7 +198,8 @@ public class Vehicle
 
     /// <summary>
     /// Catalog constructor. Every key read with the indexer must be present or a
-    /// KeyNotFoundException is thrown; numbers parse with the current culture.
+    /// KeyNotFoundException is thrown; the price parses with the invariant culture, other numbers
+    /// with the current culture.
     /// </summary>
     public Vehicle(Dictionary<string, string> info, string id)
     {
@@ -208,7 +209,7 @@ public class Vehicle
         _characterSlots = int.Parse(info["characterslots"]);
         _description = info["description"];
         _name = info["name"];
-        _price = float.Parse(info["price"]);
+        _price = float.Parse(info["price"], System.Globalization.CultureInfo.InvariantCulture);
         _finalPrice = _price;
         // Throws if vehicletype is not an exact enum member name.
         _type = (VehicleType) Enum.Parse(typeof (VehicleType), info["vehicletype"]);
