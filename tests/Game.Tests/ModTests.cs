@@ -278,6 +278,32 @@ public class ModTests : EngineTest
 	}
 
 	[Fact]
+	public void MapEditorKeepsTileTextureInItsPlaceWhenMapIsResized()
+	{
+		MainCamera(new Vector3(160, 100, 160), new Vector3(160, 0, 160.01f));
+		new GameObject("MapCreator", typeof(MapCreator));
+		new GameObject("MapEditorGUI", typeof(MapEditorGUI));
+		Frames(1);
+		RescueMod.TryCreateRescueMod("Maps", "", "", "", "1");
+		Type("Name of mod:", "Maps");
+		Gui("Set name");
+		Type("Map size", "2");
+		Gui("Set", "Map size");
+		ClickOn(GameObject.Find("map03"));
+		Png(ModdingSupportManager.GetModPath("Maps") + "Maps/Textures/grass.png", 16, 16);
+		Type("Set texture name", "grass");
+		Gui("Set", "Set texture name");
+
+		Type("Map size", "3");
+		Gui("Set", "Map size");
+		Assert.Equal("grass", GameObject.Find("map04").renderer.material.mainTexture.name);
+		Gui("Write map to file");
+		XmlDocument document = new XmlDocument();
+		document.Load(ModdingSupportManager.GetModPath("Maps") + "Maps/Config.xml");
+		Assert.Equal("04", ((XmlElement)Assert.Single(document.SelectNodes("Map/Ground/plane"))).GetAttribute("id"));
+	}
+
+	[Fact]
 	public void ImporterMakesOneMeshPerGroupFromObjFaces()
 	{
 		string path = DataFolder + "/quad.obj";
