@@ -147,6 +147,15 @@ public class ModTests : EngineTest
 	}
 
 	[Fact]
+	public void ModTruckIsBuiltWhenADoorIsMissingFromItsModel()
+	{
+		string modPath = WriteTestMod();
+		File.WriteAllText(modPath + "Vehicles/Pumper.xml", VehicleXml.Replace("<doors>", "<doors><door object='Hatch' accesstype='Personnel' type='LeftDoor' time='1' easetype='linear' />"));
+		RescueMod.FindAllMods();
+		AssertTruckDressed(BuildTruck(RescueMod.GetModByName("TestMod").ModVehicles[0]), 2000f);
+	}
+
+	[Fact]
 	public void WorkshopSavesImportedVehicleAsModThatLoads()
 	{
 		string objPath = WriteModelFiles(DataFolder + "/work");
