@@ -2,7 +2,7 @@ using System.Reflection;
 using UnityEngine;
 using Xunit;
 
-/// Issue 9: action mode on a mission map: selection and commands, fire, water and hoses, rescue and
+/// Action mode on a mission map: selection and commands, fire, water and hoses, rescue and
 /// medical, vehicles and equipment.
 public class ActionModeTests : EngineTest
 {

@@ -3,7 +3,7 @@ using System.Reflection;
 using UnityEngine;
 using Xunit;
 
-/// Issue 7: management mode - rooms, props, personnel, vehicles, time and economy, staff in the
+/// Management mode - rooms, props, personnel, vehicles, time and economy, staff in the
 /// station, scripted events, magazine and help; hosted as the management scene joins them.
 public class ManagementTests : EngineTest
 {

@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 
-/// Dispatch, mission flow, free play and high scores (issue 8), hosted as the game joins them.
+/// Dispatch, mission flow, free play and high scores, hosted as the game joins them.
 public class MissionTests : EngineTest
 {
 	public MissionTests()

@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-/// Issue 5: vehicle compartment doors tweened by iTween, camera effects switched by the quality settings.
+/// Vehicle compartment doors tweened by iTween, camera effects switched by the quality settings.
 public class TweenAndEffectsTests : EngineTest
 {
 	// A door as a vehicle prefab has it (placed before its ContainerDoor wakes), under a container location.

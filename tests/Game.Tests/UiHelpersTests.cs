@@ -2,7 +2,7 @@ using System.Threading;
 using UnityEngine;
 using Xunit;
 
-/// Issue 11: tooltips, sorting lists, panels and tabs, object sounds.
+/// Tooltips, sorting lists, panels and tabs, object sounds.
 public class UiHelpersTests : EngineTest
 {
 	static readonly Vector3 Centre = new Vector3(Screen.width / 2f, Screen.height / 2f, 0f);

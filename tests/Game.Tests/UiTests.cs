@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-/// Issue 3: the game's NGUI screens react to mouse clicks delivered by the NGUI replacement (UICamera).
+/// The game's NGUI screens react to mouse clicks delivered by the NGUI replacement (UICamera).
 public class UiTests : EngineTest
 {
 	Camera _camera;
