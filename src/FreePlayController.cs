@@ -149,12 +149,9 @@ public class FreePlayController : MonoBehaviour
 			Pager.Instance.CreateMissionEndedLine(Language.Get("BEEPER_SUCCESS_BANTER_01", "Freeplay"),true);
 
 			TryToIncreaceDifficulty();
-		}else if (_failedAccidents.Add(accident))
+		}else
 		{
-			_failedMissions++;
-			if(DidFreePlayFail()) {
-				FreePlayFailed();
-			}
+			HandleMissionFailed(accident);
 		}
 		
 		accident.StopMission();
