@@ -794,8 +794,8 @@ public class ManagementTests : EngineTest
 
 	// ---- 6. staff in the station ----
 
-	[Fact]
-	public void SelectedFiremanIsFollowedAndWalksTheGridToHisNewPropAndUsesIt()
+	// Tom's station, whose camera follows the selected fireman inside bounds.
+	void StationWithFollowingCamera()
 	{
 		AssetController.Instance.CurrentPlayerData.IncreaseExperienceLevel();
 		Station("CHAR016");
@@ -803,6 +803,12 @@ public class ManagementTests : EngineTest
 		bounds.AddComponent<BoxCollider>().size = new Vector3(100f, 10f, 100f);
 		Camera.main.gameObject.AddComponent<maxCamera>().cameraBoundCollider = bounds.GetComponent<BoxCollider>();
 		Camera.main.gameObject.AddComponent<MMCamera>();
+	}
+
+	[Fact]
+	public void SelectedFiremanIsFollowedAndWalksTheGridToHisNewPropAndUsesIt()
+	{
+		StationWithFollowingCamera();
 		Character tom = AssetController.Instance.GetCharacterById("CHAR016");
 		FiremanOnStation fireman = _manager.GetFiremanObjectByCharacter(tom);
 		Frames(1);
@@ -831,12 +837,7 @@ public class ManagementTests : EngineTest
 	[Fact]
 	public void SelectingACharacterWithNoFiremanInTheStationLeavesTheCameraOnItsTarget()
 	{
-		AssetController.Instance.CurrentPlayerData.IncreaseExperienceLevel();
-		Station("CHAR016");
-		GameObject bounds = new GameObject("CameraBounds");
-		bounds.AddComponent<BoxCollider>().size = new Vector3(100f, 10f, 100f);
-		Camera.main.gameObject.AddComponent<maxCamera>().cameraBoundCollider = bounds.GetComponent<BoxCollider>();
-		Camera.main.gameObject.AddComponent<MMCamera>();
+		StationWithFollowingCamera();
 		FiremanOnStation fireman = _manager.GetFiremanObjectByCharacter(AssetController.Instance.GetCharacterById("CHAR016"));
 		Frames(1);
 		ClickAt(fireman.transform.position);

@@ -245,17 +245,22 @@ public class ModTests : EngineTest
 		Assert.True(Vector3.Angle(viewCamera.transform.forward, -viewCamera.transform.position) < 0.1f);
 	}
 
-	[Fact]
-	public void MapEditorExportsMapThatReadsBack()
+	// The map editor, its camera looking down on (centre, 0, centre), working on the new mod "Maps".
+	void MapEditorOnModMaps(float centre)
 	{
-		MainCamera(new Vector3(80, 100, 80), new Vector3(80, 0, 80.01f));
+		MainCamera(new Vector3(centre, 100, centre), new Vector3(centre, 0, centre + 0.01f));
 		new GameObject("MapCreator", typeof(MapCreator));
 		new GameObject("MapEditorGUI", typeof(MapEditorGUI));
 		Frames(1);
 		RescueMod.TryCreateRescueMod("Maps", "", "", "", "1");
-
 		Type("Name of mod:", "Maps");
 		Gui("Set name");
+	}
+
+	[Fact]
+	public void MapEditorExportsMapThatReadsBack()
+	{
+		MapEditorOnModMaps(80);
 		Type("Decription of mod:", "Two by two");
 		Gui("Store");
 		Type("Map size", "2");
@@ -289,13 +294,7 @@ public class ModTests : EngineTest
 	[Fact]
 	public void MapEditorKeepsTileTextureInItsPlaceWhenMapIsResized()
 	{
-		MainCamera(new Vector3(160, 100, 160), new Vector3(160, 0, 160.01f));
-		new GameObject("MapCreator", typeof(MapCreator));
-		new GameObject("MapEditorGUI", typeof(MapEditorGUI));
-		Frames(1);
-		RescueMod.TryCreateRescueMod("Maps", "", "", "", "1");
-		Type("Name of mod:", "Maps");
-		Gui("Set name");
+		MapEditorOnModMaps(160);
 		Type("Map size", "2");
 		Gui("Set", "Map size");
 		ClickOn(GameObject.Find("map03"));
