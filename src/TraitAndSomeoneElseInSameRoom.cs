@@ -3,7 +3,8 @@ using UnityEngine;
 using System.Collections.Generic;
 
 /// <summary>
-/// Looks for a character in the room who shares it with another character and associates both.
+/// Looks for a character with the trait in the room who shares it with another character and
+/// associates both.
 /// </summary>
 public class TraitAndSomeoneElseInSameRoom : CharacterCondition
 {
@@ -14,8 +15,8 @@ public class TraitAndSomeoneElseInSameRoom : CharacterCondition
     {
         foreach (Character c in all)
         {
-            // "any" takes any character that has a room; the trait field is never checked here.
-            if ((room == "any" && c.CurrentRoom != null) || c.CurrentRoom == room)
+            // "any" takes any character that has a room; the character must have the trait.
+            if (((room == "any" && c.CurrentRoom != null) || c.CurrentRoom == room) && c.HasTraitNamed(trait))
             {
                 Character[] charactersInRoom = AssetController.Instance.GetCharactersInRoom(c.CurrentRoom);
                 foreach (Character character in charactersInRoom)

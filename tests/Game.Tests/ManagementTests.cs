@@ -929,6 +929,30 @@ public class ManagementTests : EngineTest
 		Assert.Equal("The crew holds a barbecue in the yard.", window.messageLabel.text);
 	}
 
+	// Someone else in the room is not enough: the character found must have the trait.
+	[Fact]
+	public void TraitAndSomeoneElseInSameRoomPassesOnlyForACharacterWithTheTrait()
+	{
+		Station("CHAR016", "CHAR048");
+		Character jan = AssetController.Instance.GetCharacterById("CHAR048");
+		StationProp coffee = AssetController.Instance.GetStationPropsByName("PROP_COFFEEMACHINE01")[0];
+		AssetController.Instance.GetCharacterById("CHAR016").StartUsingProp(coffee);
+		jan.StartUsingProp(coffee);
+		GameEvent chat = ScriptableObject.CreateInstance<GameEvent>();
+		Instruction condition = Step<TraitAndSomeoneElseInSameRoom>(chat, "trait=fatigued;room=any", Step<SetVariable>(chat, "variable=chat;value=yes"));
+		Dictionary<string, string> stats = AssetController.Instance.CurrentPlayerData.Data.StatDictionary;
+
+		Ticker.Instance.StartCoroutine(condition.Run());
+		Frames(1);
+		Assert.False(stats.ContainsKey("chat"));
+
+		jan.AddTrait("fatigued");
+		Ticker.Instance.StartCoroutine(condition.Run());
+		Frames(1);
+		Assert.Equal("yes", stats["chat"]);
+		Assert.Same(jan, chat.AssociatedCharacters[0]);
+	}
+
 	// ---- 8. magazine and help ----
 
 	// The chief's office library: the issue list (MagazineManager) beside the article display, the
