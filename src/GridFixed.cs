@@ -255,9 +255,8 @@ using System.Collections.Generic;
                     // so cells with no hit on one layer are never tried on lower layers.
                     if (Physics.Raycast(gridvectors[i2], -transform.up, out hit, 3000, layy))
                     {
-                        // Hits on a DynamicObstacleFixed still feed the next layer and a
-                        // GridSearch2 slot, but add no waypoint, obstacle flag or connection
-                        // slots.
+                        // Hits on a DynamicObstacleFixed still feed the next layer, but add no
+                        // waypoint, GridSearch2 slot, obstacle flag or connection slots.
                         DynamicObstacleFixed ignoreknow = (DynamicObstacleFixed)hit.transform.GetComponent("DynamicObstacleFixed");	
                         Vector3 steppoint = hit.point; steppoint.y += StepHeight;
                         Vector3 layerpoint = hit.point; layerpoint.y -= LayerHeight;
@@ -294,9 +293,12 @@ using System.Collections.Generic;
                         }
 						
 						
-                        // For a skipped DynamicObstacleFixed hit this stores the index of the last
-                        // waypoint added before it, or -1 if none exists yet.
-                        GridSearch2[gridref[i2] + (GridSearch.Length * layinc)] = WaypointVectors.Count - 1;
+                        // A skipped DynamicObstacleFixed hit keeps 0, the marker of a cell with no
+                        // waypoint.
+                        if (ignoreknow == null)
+                        {
+                            GridSearch2[gridref[i2] + (GridSearch.Length * layinc)] = WaypointVectors.Count - 1;
+                        }
                     }
 					
                 }

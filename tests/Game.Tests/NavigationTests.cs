@@ -263,4 +263,34 @@ public class NavigationTests : EngineTest, System.IDisposable
 
 		Assert.True(Mathf.Abs(position.CurrentWaypointVec.x + 7f) <= 1.5f && Mathf.Abs(position.CurrentWaypointVec.z) <= 1.5f, position.CurrentWaypointVec.ToString());
 	}
+
+	// Flat fixed obstacles, one on the grid's first cell and one in its middle, get no waypoint;
+	// the waypoint beside the middle one has a neighbour less, so it is marked as blocked.
+	[Fact]
+	public void GridBuiltOverFixedObstaclesMarksTheWaypointBesideOneAsBlocked()
+	{
+		GameObject ground = new GameObject("Ground");
+		ground.AddComponent<BoxCollider>();
+		ground.transform.position = new Vector3(0f, -0.5f, 0f);
+		ground.transform.localScale = new Vector3(30f, 1f, 30f);
+		foreach (Vector3 at in new Vector3[] { new Vector3(-10f, 0.05f, 10f), new Vector3(0f, 0.05f, 0f) })
+		{
+			GameObject mat = new GameObject("Mat");
+			mat.AddComponent<BoxCollider>();
+			mat.AddComponent<DynamicObstacleFixed>();
+			mat.transform.position = at;
+			mat.transform.localScale = new Vector3(1f, 0.1f, 1f);
+		}
+		GameObject gridMap = new GameObject("GridMap");
+		gridMap.transform.position = new Vector3(0f, 5f, 0f);
+		Grid grid = gridMap.AddComponent<Grid>();
+		grid.GridSize = 20;
+		grid.Layers = 1;
+		grid.CreatGridAtStart = true;
+		Frames(1);
+
+		int beside = System.Array.FindIndex(grid.WaypointVAR, p => Mathf.Abs(p.x + 1f) < 0.1f && Mathf.Abs(p.z) < 0.1f);
+		Assert.True(grid.IsObstacle[beside]);
+		Assert.DoesNotContain(grid.WaypointVAR, p => Mathf.Abs(p.x) < 0.1f && Mathf.Abs(p.z) < 0.1f);
+	}
 }
