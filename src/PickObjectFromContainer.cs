@@ -62,19 +62,19 @@ public class PickObjectFromContainer : UnitTask {
 					}
 				}
 				
-				// If no object of the type remains, the task never completes and the fireman stays
-				// idle in this task.
+				// If the container has no object of the type, the task ends uncompleted with the
+				// no-item message.
 				if(_container.GetObjectOfType(_containerPickupTarget)) {
 					taskCompleted = true;
-					CarryableObject carriedObject = _container.TakeObjectOfType(_containerPickupTarget);
-					if(carriedObject != null) {
-						carriedObject.PickedUpBy(_fireman);
-					} else {
-						ActionLog.Instance.ShowAction(Language.Get("ERROR_AM_CONTAINER_PICKUP_NOITEM", "ErrorMessages"), ActionLog.Type.Default);
-					}
-					_fireman.CurrentTask = null;
-					_fireman.NextTask = null;
 				}
+				CarryableObject carriedObject = _container.TakeObjectOfType(_containerPickupTarget);
+				if(carriedObject != null) {
+					carriedObject.PickedUpBy(_fireman);
+				} else {
+					ActionLog.Instance.ShowAction(Language.Get("ERROR_AM_CONTAINER_PICKUP_NOITEM", "ErrorMessages"), ActionLog.Type.Default);
+				}
+				_fireman.CurrentTask = null;
+				_fireman.NextTask = null;
 			}
 		}
 	}

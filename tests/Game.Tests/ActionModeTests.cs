@@ -425,6 +425,23 @@ public class ActionModeTests : EngineTest
 		Assert.Equal(new CarryableObject[] { carried }, container.AllObjects());
 	}
 
+	// A fireman sent for a hose that the truck's compartment does not hold gives up once there.
+	[Fact]
+	public void FiremanSentForAHoseTheCompartmentDoesNotHoldGivesUpThere()
+	{
+		Map();
+		FireTruck truck = AddTruck("VEH001", new Vector3(0f, 0f, 0f), 1, null, Equipment<FirstAidKit>("FirstAidKit", 5));
+		Tank(truck, 100f);
+		Fireman fireman = AddFireman("Fireman", new Vector3(-6f, 0f, 4f));
+		Frames(2);
+
+		fireman.SendCommand(Unit.CommandType.SetupFirehose, new Unit.CommandParameter(truck.transform.position, truck.gameObject));
+		Frames(400);
+		Assert.Null(fireman.CurrentTask);
+		Assert.Null(fireman.carriedObject);
+		Assert.Single(truck.GetComponentInChildren<CarryableObjectContainer>().AllObjects());
+	}
+
 	[Fact]
 	public void FireSpreadsToItsNeighbourBurnsDownItsMassAndGoesOut()
 	{
