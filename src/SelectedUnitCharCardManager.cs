@@ -1010,8 +1010,7 @@ public class SelectedCharacterCardManager : MonoBehaviour
 public class CardCompareClass : IComparer<SelectedUnitCard>
 {
 	/// <summary>
-	/// The first left-hand name is cached, so each instance is good for one search only. That is
-	/// why CheckIfCardExistsInList creates a new one for every lookup.
+	/// The left-hand name of the comparison in progress.
 	/// </summary>
 	string x =  null;
 	
@@ -1025,8 +1024,7 @@ public class CardCompareClass : IComparer<SelectedUnitCard>
 	/// <returns></returns>
 	public int Compare(SelectedUnitCard thisCard, SelectedUnitCard thatCard)
 	{
-		if(x == null)
-			x = thisCard.name;
+		x = thisCard.name;
 
 		string y = thatCard.name;
 		if(x == null)

@@ -883,6 +883,35 @@ public class ActionModeTests : EngineTest
 		Assert.True(fire.temperature < fire.burningMaterial.smokingTemperature);
 	}
 
+	// Each selected fireman gets a card, and the same card again when he is selected once more.
+	[Fact]
+	public void FiremenSelectedAgainGetTheirOwnCardsBack()
+	{
+		Map();
+		Fireman[] firemen = new Fireman[3];
+		string[] ids = { "CHAR016", "CHAR040", "CHAR026" };
+		for (int i = 0; i < 3; i++)
+		{
+			firemen[i] = AddFireman(ids[i], new Vector3(i * 2f, 0f, 0f));
+			firemen[i].MyCharacter = AssetController.Instance.GetCharacterById(ids[i]);
+		}
+		GameObject go = new GameObject("SelectedCards");
+		go.SetActive(false);
+		SelectedCharacterCardManager manager = go.AddComponent<SelectedCharacterCardManager>();
+		manager.mode = SelectedCharacterCardManager.Mode.ActionMode;
+		manager.characterCardPrefab = PlayerLoop.CreatePrefab("Tests/CharacterCard", "CharacterCard");
+		manager.characterCardPrefab.AddComponent<SelectedCharacterCard>();
+		go.SetActive(true);
+		Frames(2);
+
+		foreach (Fireman selected in new Fireman[] { firemen[0], firemen[1], firemen[2], firemen[0], firemen[1], firemen[2] })
+		{
+			Click(0, selected.transform.position);
+			Frames(5);
+		}
+		Assert.Equal(3, go.GetComponentsInChildren<SelectedCharacterCard>(true).Length);
+	}
+
 	[Fact]
 	public void ClickAndBoxSelectUnitsAndAMoveOrderWalksThemThere()
 	{
