@@ -19,6 +19,7 @@ public class AssemblyCharacters : MonoBehaviour
     private Transform _table;
     private Vector3 _originalPosition;
     private AssemblyCharacterList _characterList;
+    private Dictionary<RescueMod, AssemblyCharacterList> _characterLists = new Dictionary<RescueMod, AssemblyCharacterList>();
 
     #region Setup
     // Use this for initialization
@@ -85,26 +86,42 @@ public class AssemblyCharacters : MonoBehaviour
         _firemanCheckbox.onStateChange += SetList;
         _paramedicCheckBox.onStateChange += SetList;
         
-        // Adding a character to the roster removes it from the list, and removing it adds it back.
-        // Only the section built last receives these calls.
+        // Adding a character to the roster removes it from the list, and removing it adds it back,
+        // in the section of the character's mod.
         AssemblyRoster.AddCharacterPressed += HandleRosterAddPressed;
         AssemblyRoster.RemoveCharacterPressed += HandleRosterRemovePressed;
     }
 
     void HandleRosterRemovePressed(Character obj)
     {
-        if (_characterList != null)
+        AssemblyCharacterList characterList = GetCharacterList(obj);
+        if (characterList != null)
         {
-            _characterList.AddToList(obj);
+            characterList.AddToList(obj);
         }
     }
 
     void HandleRosterAddPressed(Character obj)
     {
-        if (_characterList != null)
+        AssemblyCharacterList characterList = GetCharacterList(obj);
+        if (characterList != null)
         {
-            _characterList.RemoveItemFromList(obj);
+            characterList.RemoveItemFromList(obj);
         }
+    }
+
+    //the section that lists the character: its mod's, while its profession is shown
+    AssemblyCharacterList GetCharacterList(Character character)
+    {
+        foreach (KeyValuePair<RescueMod, AssemblyCharacterList> section in _characterLists)
+        {
+            if (section.Key.ModCharacters != null && section.Key.ModCharacters.Contains(character) && character.CurrentProfession == _selectedContent)
+            {
+                return section.Value;
+            }
+        }
+
+        return null;
     }
 
     void UnregisterEventListeners()
@@ -163,8 +180,9 @@ public class AssemblyCharacters : MonoBehaviour
     //Create new grid for each mod with corrosponding characters, includes headline and collider setup
     void CreateGrids()
     {
-        // One container per mod, named after the mod plus "Grid". When the loop ends,
-        // _characterList refers to the last mod's section.
+        // One container per mod, named after the mod plus "Grid", kept in _characterLists under
+        // its mod.
+        _characterLists.Clear();
         foreach (RescueMod mod in RescueMod.AllRescueMods)
         {
             //setup gameobject with grid and listscript
@@ -180,6 +198,7 @@ public class AssemblyCharacters : MonoBehaviour
             grid.cellHeight = gridLineHeight;
 
             _characterList = container.AddComponent<AssemblyCharacterList>();
+            _characterLists[mod] = _characterList;
 
             //get roster characters for this mod
             List<Character> charsDisabled = new List<Character>();

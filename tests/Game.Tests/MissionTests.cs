@@ -859,6 +859,44 @@ public class MissionTests : EngineTest
 		return roster;
 	}
 
+	// The personnel list beside the roster: a section per mod, with the checked profession's crew.
+	[Fact]
+	public void CrewTakenOffTheRosterReturnsOnlyToTheListOfTheirProfession()
+	{
+		NewCampaign(0);
+		RescueMod.AllRescueMods.Clear();
+		RescueMod.AllRescueMods.Add(new RescueMod("Rescue 2013", ""));
+		GameObject item = PlayerLoop.CreatePrefab("GUI/UnitListGridItem", "UnitListGridItem");
+		item.AddComponent<BoxCollider>();
+		Field<UILabel>(item, "Label");
+		Field<UISprite>(item, "Hover");
+		GameObject rosterItem = PlayerLoop.CreatePrefab("GUI/RosterCharacterItem", "RosterCharacterItem");
+		Field<UISprite>(rosterItem, "Hover");
+		Field<UITexture>(rosterItem, "Portrait");
+		AssemblyRoster roster = RosterObject();
+		GameObject content = Child(Child(roster.gameObject, "AssemblyCharacters"), "Content");
+		GameObject list = Child(content, "PersonnelList");
+		list.AddComponent<UIPanel>();
+		Ui<UITable>(list, "PersonnelTable");
+		GameObject types = Child(content, "PersonnelType");
+		UICheckbox firefighters = Ui<UICheckbox>(types, "Firefighters");
+		firefighters.startsChecked = false;
+		firefighters.radioButtonRoot = Ui<UICheckbox>(types, "Paramedics").radioButtonRoot = types.transform;
+		roster.gameObject.AddComponent<AssemblyCharacters>();
+		Frames(1);
+		Character paramedic = AssetController.Instance.GetCharacterById("CHAR040");
+
+		roster.AddCharacterItem(paramedic);
+		Click(firefighters.gameObject);
+		Frames(1);
+		roster.RemoveCharacterItem(paramedic);
+		Frames(1);
+
+		AssemblyCharacterItem[] listed = list.GetComponentsInChildren<AssemblyCharacterItem>(true);
+		Assert.Equal(3, listed.Length);
+		Assert.All(listed, listItem => Assert.Equal(Character.Profession.Firefighter, listItem.MyCharacter.CurrentProfession));
+	}
+
 	[Fact]
 	public void FreePlayTruckAndCrewLeaveTheStationSlotAndComeBackFromTheMap()
 	{
