@@ -190,27 +190,34 @@ public class NavigationTests : EngineTest, System.IDisposable
 		Assert.True(truck.transform.position.z - z <= 1.1f * 16f / 45.7f, "drove " + (truck.transform.position.z - z) + " in a step");
 	}
 
+	// A 20 x 20 grid of 1-unit cells in one layer over a 30 x 30 floor, built in the first frame.
+	private static Grid GridOverGround()
+	{
+		GameObject ground = new GameObject("Ground");
+		ground.AddComponent<BoxCollider>();
+		ground.transform.position = new Vector3(0f, -0.5f, 0f);
+		ground.transform.localScale = new Vector3(30f, 1f, 30f);
+		GameObject gridMap = new GameObject("GridMap");
+		gridMap.transform.position = new Vector3(0f, 5f, 0f);
+		Grid grid = gridMap.AddComponent<Grid>();
+		grid.GridSize = 20;
+		grid.Layers = 1;
+		grid.CreatGridAtStart = true;
+		return grid;
+	}
+
 	// No NavigationSystemType hands out the DynNav agent: the game finds it as its IMovementAgent.
 	// The grid is built before the agent comes, as a scene holds it; the wall stands on the grid's
 	// not-walkable layer.
 	[Fact]
 	public void DynNavAgentWalksAroundBlockedCells()
 	{
-		GameObject ground = new GameObject("Ground");
-		ground.AddComponent<BoxCollider>();
-		ground.transform.position = new Vector3(0f, -0.5f, 0f);
-		ground.transform.localScale = new Vector3(30f, 1f, 30f);
 		GameObject wall = new GameObject("Wall");
 		wall.AddComponent<BoxCollider>();
 		wall.transform.position = new Vector3(0f, 1f, -2.5f);
 		wall.transform.localScale = new Vector3(1f, 2f, 14f);
-		GameObject gridMap = new GameObject("GridMap");
-		gridMap.transform.position = new Vector3(0f, 5f, 0f);
-		Grid grid = gridMap.AddComponent<Grid>();
+		Grid grid = GridOverGround();
 		wall.layer = grid.NotWalkableCollisionLayer;
-		grid.GridSize = 20;
-		grid.Layers = 1;
-		grid.CreatGridAtStart = true;
 		PlayerLoop.CreatePrefab("ActionMode/GridMapTarget", "GridMapTarget").AddComponent<GridPositionFixed>();
 		Frames(1);
 
@@ -237,25 +244,16 @@ public class NavigationTests : EngineTest, System.IDisposable
 	[Fact]
 	public void GridPositionOnABlockedCellOfTheFirstRowFindsItsWaypointOnceMovedOff()
 	{
-		GameObject ground = new GameObject("Ground");
-		ground.AddComponent<BoxCollider>();
-		ground.transform.position = new Vector3(0f, -0.5f, 0f);
-		ground.transform.localScale = new Vector3(30f, 1f, 30f);
-		GameObject gridMap = new GameObject("GridMap");
-		gridMap.transform.position = new Vector3(0f, 5f, 0f);
-		Grid grid = gridMap.AddComponent<Grid>();
+		Grid grid = GridOverGround();
 		GameObject wall = new GameObject("Wall");
 		wall.AddComponent<BoxCollider>();
 		wall.layer = grid.NotWalkableCollisionLayer;
 		wall.transform.position = new Vector3(0f, 1f, 8.5f);
 		wall.transform.localScale = new Vector3(8f, 2f, 5f);
-		grid.GridSize = 20;
-		grid.Layers = 1;
-		grid.CreatGridAtStart = true;
 		Frames(1);
 
 		GridPositionFixed position = new GameObject("Target").AddComponent<GridPositionFixed>();
-		position.Grid = gridMap.transform;
+		position.Grid = grid.transform;
 		position.transform.position = new Vector3(0.2f, 0.5f, 9.8f);
 		Frames(2);
 		position.transform.position = new Vector3(-7f, 0.5f, 0f);
@@ -269,10 +267,6 @@ public class NavigationTests : EngineTest, System.IDisposable
 	[Fact]
 	public void GridBuiltOverFixedObstaclesMarksTheWaypointBesideOneAsBlocked()
 	{
-		GameObject ground = new GameObject("Ground");
-		ground.AddComponent<BoxCollider>();
-		ground.transform.position = new Vector3(0f, -0.5f, 0f);
-		ground.transform.localScale = new Vector3(30f, 1f, 30f);
 		foreach (Vector3 at in new Vector3[] { new Vector3(-10f, 0.05f, 10f), new Vector3(0f, 0.05f, 0f) })
 		{
 			GameObject mat = new GameObject("Mat");
@@ -281,12 +275,7 @@ public class NavigationTests : EngineTest, System.IDisposable
 			mat.transform.position = at;
 			mat.transform.localScale = new Vector3(1f, 0.1f, 1f);
 		}
-		GameObject gridMap = new GameObject("GridMap");
-		gridMap.transform.position = new Vector3(0f, 5f, 0f);
-		Grid grid = gridMap.AddComponent<Grid>();
-		grid.GridSize = 20;
-		grid.Layers = 1;
-		grid.CreatGridAtStart = true;
+		Grid grid = GridOverGround();
 		Frames(1);
 
 		int beside = System.Array.FindIndex(grid.WaypointVAR, p => Mathf.Abs(p.x + 1f) < 0.1f && Mathf.Abs(p.z) < 0.1f);
